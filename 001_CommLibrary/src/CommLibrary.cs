@@ -8,7 +8,6 @@ using System.Text;
 using System.IO;
 using System.Collections.Generic;
 
-using Shell32;
 
 namespace CommLibrary
 {

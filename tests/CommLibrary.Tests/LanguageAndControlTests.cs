@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace CommLibrary.Tests
+{
+    public class LanguageAndControlTests
+    {
+        [Fact]
+        public void TextLookedUpInActiveLanguage()
+        {
+            Assert.Equal("Access Control", CommMsg.GetText("STRINGS", "", "string", "STR_WCLPatrol_002"));
+            Assert.Equal("Name", CommMsg.GetText("STRINGS", "frmMain", "LABEL", "lblName"));
+            Assert.Equal("", CommMsg.GetText("STRINGS", "frmMain", "LABEL", "lblNone"));
+            Assert.Equal("", CommMsg.GetText("OTHER", "", "STRING", "STR_WCLPatrol_002"));
+            Assert.Equal("", CommMsg.GetText("STRINGS", "", "STRING", "it's"));
+            string set = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Language", "LanguageSet.xml");
+            Assert.Equal("EN", CommMsg.Language(set));
+            Assert.Contains(CommMsg.Language(), new[] { "EN", "ZH-CHS", "ZH-CHT" });
+        }
+
+        [Fact]
+        public void ListViewSortsByColumnBothWays()
+        {
+            Form form = new Form();
+            ListView list = new ListView { View = View.Details };
+            list.Columns.Add("No");
+            list.Columns.Add("Name");
+            form.Controls.Add(list);
+            form.Show();
+            ListViewColumnSorter sorter = new ListViewColumnSorter();
+            list.ListViewItemSorter = sorter;
+            list.Items.Add(new ListViewItem(new[] { "1", "beta" }));
+            list.Items.Add(new ListViewItem(new[] { "2", "Alpha" }));
+            list.Items.Add(new ListViewItem(new[] { "3", "gamma" }));
+            sorter.SortColumn = 1;
+            sorter.Order = SortOrder.Ascending;
+            list.Sort();
+            Assert.Equal("2", list.Items[0].Text);
+            sorter.Order = SortOrder.Descending;
+            list.Sort();
+            Assert.Equal("3", list.Items[0].Text);
+            sorter.Order = SortOrder.None;
+            Assert.Equal(0, sorter.Compare(list.Items[0], list.Items[1]));
+            form.Close();
+        }
+
+        [Fact]
+        public void FontSizeSetOnDirectChildren()
+        {
+            Panel panel = new Panel();
+            Label label = new Label();
+            label.Font = new System.Drawing.Font(label.Font, System.Drawing.FontStyle.Bold);
+            panel.Controls.Add(label);
+            CommMsg.SetFontSize(panel, 20);
+            Assert.Equal(20f, label.Font.Size);
+            Assert.True(label.Font.Bold);
+            CommMsg.MyFindControl(panel.Controls, "label", null);
+        }
+    }
+}

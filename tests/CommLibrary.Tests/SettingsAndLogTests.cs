@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace CommLibrary.Tests
+{
+    public class SettingsAndLogTests
+    {
+        private static readonly string AppBase = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
+
+        [Fact]
+        public void SettingsSavedThenRead()
+        {
+            XmlINI ini = new XmlINI();
+            Assert.True(File.Exists(Path.Combine(AppBase, "Config.xml")));
+            Assert.Equal("none", ini.GetKey("NoSuchKey", "none"));
+            ini.SaveKey("Port", "4001");
+            Assert.Equal("4001", ini.GetKey("Port", ""));
+            ini.SaveKey("Port", "4002");
+            Assert.Equal("4002", ini.GetKey("Port", ""));
+
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "Config.xml"), "<Settings><Empty></Empty></Settings>");
+            ini.SaveKey(dir, "Host", "localhost");
+            Assert.Equal("localhost", ini.GetKey(Path.Combine(dir, "Config.xml"), "Host", ""));
+            Assert.Equal("dflt", ini.GetKey(Path.Combine(dir, "Config.xml"), "Empty", "dflt"));
+        }
+
+        [Fact]
+        public void LogsAppendTextAndBytes()
+        {
+            string mark = Guid.NewGuid().ToString("N");
+            CommMsg.AppendLog(mark);
+            string log = Path.Combine(System.Windows.Forms.Application.StartupPath, "Logs", DateTime.Now.ToString("yyyyMMdd") + ".log");
+            Assert.Contains("," + mark, File.ReadAllText(log));
+
+            ErrList.AddErr(mark);
+            Assert.Contains(mark + "  ", File.ReadAllText(AppBase + "Errorlog.text"));
+
+            ErrList.AddErr(new byte[] { 1, 2, 3, 4 });
+            ErrList.AddErr(new byte[] { 9 });
+            byte[] polled = File.ReadAllBytes(AppBase + "PollingData.txt");
+            Assert.Equal(new byte[] { 9, 2, 3, 4 }, polled);
+        }
+    }
+}
