@@ -11,7 +11,8 @@ namespace CommLibrary.Tests
         public void TextLookedUpInActiveLanguage()
         {
             Assert.Equal("Access Control", CommMsg.GetText("STRINGS", "", "string", "STR_WCLPatrol_002"));
-            Assert.Equal("Name", CommMsg.GetText("STRINGS", "frmMain", "LABEL", "lblName"));
+            Assert.Equal("Done.", CommMsg.GetText("STRINGS", "", "STRING", "007"));
+            Assert.Equal("Written, result: ", CommMsg.GetText("WCLDataExchangeNSO", "", "STRING", "STR_Rac2000Download_016"));
             Assert.Equal("", CommMsg.GetText("STRINGS", "frmMain", "LABEL", "lblNone"));
             Assert.Equal("", CommMsg.GetText("OTHER", "", "STRING", "STR_WCLPatrol_002"));
             Assert.Equal("", CommMsg.GetText("STRINGS", "", "STRING", "it's"));
