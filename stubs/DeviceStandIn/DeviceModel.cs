@@ -134,6 +134,9 @@ namespace DeviceStandIn
 
         private byte[] Stored(int key) { byte[] v; return _tables.TryGetValue(key, out v) ? v : null; }
 
+        /// <summary>What a table holds as last written, or null.</summary>
+        public byte[] Table(int key) { lock (this) return Stored(key); }
+
         /// <summary>The record time: year-2000 (6 bits), month (4), day (5), hour (5), minute (6), second (6).</summary>
         private static byte[] Time4(DateTime t)
         {

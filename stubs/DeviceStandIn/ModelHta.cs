@@ -9,7 +9,13 @@ namespace DeviceStandIn
         /// <summary>A card record: 16 ID, door, flags (bit 0 legal), 2 reserved.</summary>
         public const int HTA_CARD_LENGTH = 20;
         private readonly byte[] _backup = new byte[0x10000];
-        private int _backupPoint, _backupLength;
+        private readonly byte[] _flash = new byte[0x40000];
+        private readonly byte[] _eeprom = new byte[0x1000];
+        private readonly Dictionary<string, byte[]> _pxf = new Dictionary<string, byte[]>();
+        private int _backupPoint, _backupLength, _dumpIndex;
+
+        /// <summary>The master card's fingerprints as last written, null once deleted.</summary>
+        public byte[] MasterFingerprints;
 
         private byte[] ServeHta(byte command, byte table, byte[] payload)
         {
@@ -18,7 +24,11 @@ namespace DeviceStandIn
                 switch (table)
                 {
                     case 1: return Clock(command, payload);
+                    case 3:     // table, major, minor, 0, yy, MM, dd, model name
+                        byte[] v = VersionBytes();
+                        return Concat(new byte[] { 3, v[0], v[1], 0, v[2], v[3], v[4] }, Fixed("HTA-860PE", 9));
                     case 11: return Slice(_backup, _backupPoint, _backupLength);
+                    case 13: return Stored(13) ?? new byte[32];
                     default: return null;
                 }
             }
@@ -28,8 +38,20 @@ namespace DeviceStandIn
                 {
                     case 15: return LegalCards(payload);
                     case 16: return BrushRecords(payload);
+                    case 14: return Found(_cards, payload);
+                    case 18: return Found(_pxf, payload);
+                    case 20: return Memory(_flash, payload, false);
+                    case 21: return Memory(_eeprom, payload, false);
                     default: return null;
                 }
+            }
+            if (command == 0x14)        // dump: [1, 1] begins, [2] goes on; count, then records
+            {
+                if (table == 1) _dumpIndex = 0;
+                List<byte[]> all = new List<byte[]>(_cards.Values);
+                byte[] page = Page(all, new[] { (byte)_dumpIndex, (byte)(_dumpIndex >> 8) }, 10);
+                _dumpIndex += page[0];
+                return page;
             }
             if (command != 0x01) return null;
             switch (table)
@@ -53,6 +75,16 @@ namespace DeviceStandIn
                 case 7: _cards.Clear(); break;
                 case 8: _events.Clear(); break;
                 case 9: break;      // restart: state is kept
+                case 10: _cards.Clear(); _pxf.Clear(); _events.Clear(); break;     // init
+                case 13: case 54: _tables[table] = payload; break;
+                case 17:    // one card record, then its fingerprint templates
+                    if (payload.Length < HTA_CARD_LENGTH) throw new BadDataException();
+                    _pxf[Text(payload, 0, 16)] = payload;
+                    break;
+                case 20: Memory(_flash, payload, true); break;
+                case 21: Memory(_eeprom, payload, true); break;
+                case 22: MasterFingerprints = payload; break;
+                case 23: MasterFingerprints = null; break;
                 case 11:    // memory point: address low, high, length low, high
                     if (payload.Length < 4) throw new BadDataException();
                     _backupPoint = payload[0] | payload[1] << 8;
@@ -81,6 +113,25 @@ namespace DeviceStandIn
         private byte[] BrushRecords(byte[] payload)
         {
             return Page(_events, payload, 10);
+        }
+
+        /// <summary>The record whose ID payload names; none is bad data.</summary>
+        private static byte[] Found(Dictionary<string, byte[]> records, byte[] payload)
+        {
+            byte[] record;
+            if (!records.TryGetValue(Text(payload, 0, 16), out record)) throw new BadDataException();
+            return record;
+        }
+
+        /// <summary>Address (4, low first), length (2, low first) and, for a write, the data.</summary>
+        private static byte[] Memory(byte[] area, byte[] payload, bool write)
+        {
+            if (payload.Length < 6) throw new BadDataException();
+            int address = BitConverter.ToInt32(payload, 0), length = payload[4] | payload[5] << 8;
+            Slice(area, address, length);
+            if (!write) return Slice(area, address, length);
+            Array.Copy(Slice(payload, 6, length), 0, area, address, length);
+            return null;
         }
 
         private static byte[] Page(List<byte[]> items, byte[] payload, int max)
