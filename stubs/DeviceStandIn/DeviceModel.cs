@@ -17,6 +17,7 @@ namespace DeviceStandIn
         private TimeSpan _clockOffset = TimeSpan.Zero;
         private readonly Dictionary<int, byte[]> _tables = new Dictionary<int, byte[]>();
         private readonly List<byte[]> _events = new List<byte[]>();
+        private readonly Dictionary<int, byte[]> _fixedReads = new Dictionary<int, byte[]>();
 
         /// <summary>Thrown by a table handler for data it cannot take.</summary>
         private class BadDataException : Exception { }
@@ -41,6 +42,7 @@ namespace DeviceStandIn
                 try
                 {
                     data = req.Family == 1 && req.Command == 0x10 ? Poll(table)
+                         : req.Command == 0x00 && _fixedReads.ContainsKey(table) ? _fixedReads[table]
                          : Serve(req.Family, req.Command, table, payload);
                     if (data == null) status = STATUS_UNSUPPORTED;
                 }
@@ -56,6 +58,7 @@ namespace DeviceStandIn
             {
                 case "ECU680": return ServeEcu680(command, table, payload);
                 case "HTA": return ServeHta(command, table, payload);
+                case "RAC340": return ServeRac340(command, table, payload);
                 case "FM800": return family == 2 ? ServeFm800(command, table, payload) : null;
                 default: return null;
             }
@@ -102,7 +105,7 @@ namespace DeviceStandIn
         /// <summary>Answers a poll: the count, then the records after lastIndex.</summary>
         private byte[] Poll(int lastIndex)
         {
-            int max = Name == "ECU680" ? 15 : 46;
+            int max = Name == "ECU680" ? 15 : Name == "RAC340" ? 10 : 46;
             List<byte> data = new List<byte> { 0 };
             for (int i = lastIndex; i < _events.Count && data[0] < max; i++)
             {
@@ -120,6 +123,10 @@ namespace DeviceStandIn
                     return Concat(new byte[] { (byte)kind, 0 }, Time4(time), Fixed(card, 10));
                 case "HTA":     // 4 time, 2 detail (low first), 16 name
                     return Concat(Time4(time), new byte[] { (byte)kind, 0 }, Fixed(card, 16));
+                case "RAC340":  // length, card count << 4, event, 6 BCD time, card
+                    byte[] id = Fixed(card, Math.Min(card.Length, 15));
+                    return Concat(new[] { (byte)(8 + id.Length), (byte)(id.Length << 4), (byte)kind,
+                        Bcd(time.Year % 100), Bcd(time.Month), Bcd(time.Day), Bcd(time.Hour), Bcd(time.Minute), Bcd(time.Second) }, id);
                 default: return null;
             }
         }
@@ -133,6 +140,9 @@ namespace DeviceStandIn
         private static byte[] Ack(byte table) { return new[] { table }; }
 
         private byte[] Stored(int key) { byte[] v; return _tables.TryGetValue(key, out v) ? v : null; }
+
+        /// <summary>Makes every read of a table answer these bytes, as another firmware would.</summary>
+        public void AnswerReads(int table, byte[] data) { lock (this) _fixedReads[table] = data; }
 
         /// <summary>What a table holds as last written, or null.</summary>
         public byte[] Table(int key) { lock (this) return Stored(key); }
