@@ -124,9 +124,9 @@ namespace SDKLibrary
             {
                 Array.ConstrainedCopy(AData, j * slice, ASet, 0, slice);
 
-                AErrorCode = CHDE200N_DLL.SetTable(_noid, start_pos, ASet, ASet.Length, _handle, 3000);
-                // Same chunking as SetTableHde200, but sent through CHDE200N_DLL; only the last
-                // piece's result is reported.
+                AErrorCode = CHDE200_DLL.SetTable(_noid, start_pos, ASet, ASet.Length, _handle, 3000);
+                // Same chunking as SetTableHde200, sent through the same CHDE200_DLL.SetTable; only
+                // the last piece's result is reported.
                 ret = (AErrorCode == 0) ? true : false;
 
                 start_pos += slice;
@@ -136,7 +136,7 @@ namespace SDKLibrary
             if (upCount > 0)
             {
                 Array.ConstrainedCopy(AData, div * slice, ASet, 0, upCount);
-                AErrorCode = CHDE200N_DLL.SetTable(_noid, start_pos, ASet, upCount, _handle, 3000);
+                AErrorCode = CHDE200_DLL.SetTable(_noid, start_pos, ASet, upCount, _handle, 3000);
                 ret = (AErrorCode == 0) ? true : false;
             }
             ErrorCode = AErrorCode;

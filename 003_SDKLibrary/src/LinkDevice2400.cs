@@ -67,6 +67,9 @@ namespace SDKLibrary
 
         public LinkDevice2400(string inAddress, string inAddressExt, int inNodeid)
         {
+            _address = inAddress;
+            _addressExt = inAddressExt;
+            _nodeid = inNodeid;
         }
 
         /// <summary>
@@ -379,8 +382,8 @@ namespace SDKLibrary
                 SendData[2] = (byte)(512 & 0xFF);
                 SendData[3] = (byte)(512 >> 8 & 0xFF);
 
-                // Every full frame copies from offset 0 of AData, not from i*512.
-                Array.ConstrainedCopy(AData, 0, SendData, 4, 512);
+                // Each full frame carries its own 512 bytes of AData, from i*512.
+                Array.ConstrainedCopy(AData, i * 512, SendData, 4, 512);
 
                 rt = _MyDeviceAGC.DoSetTable(SendData, ref ErrorCode);
                 m += 512;
@@ -397,7 +400,7 @@ namespace SDKLibrary
                 SendData[2] = (byte)(k & 0xFF);
                 SendData[3] = (byte)(k >> 8 & 0xFF);
 
-                Array.ConstrainedCopy(AData, 0, SendData, 4, k);
+                Array.ConstrainedCopy(AData, j * 512, SendData, 4, k);
                 rt = _MyDeviceAGC.DoSetTable(SendData, ref ErrorCode);
             }
 

@@ -59,6 +59,7 @@ namespace DeviceStandIn
                 case "ECU680": return ServeEcu680(command, table, payload);
                 case "HTA": return ServeHta(command, table, payload);
                 case "RAC340": return ServeRac340(command, table, payload);
+                case "AGC": case "HDE200": return ServeAgc(command, table, payload);
                 case "FM800": return family == 2 ? ServeFm800(command, table, payload) : null;
                 default: return null;
             }
@@ -123,6 +124,11 @@ namespace DeviceStandIn
                     return Concat(new byte[] { (byte)kind, 0 }, Time4(time), Fixed(card, 10));
                 case "HTA":     // 4 time, 2 detail (low first), 16 name
                     return Concat(Time4(time), new byte[] { (byte)kind, 0 }, Fixed(card, 16));
+                case "AGC":
+                case "HDE200":  // record number (2, low first), 4 time, method 1, ASCII card, 0xFF
+                    int number = _events.Count + 1;
+                    return Concat(new[] { (byte)number, (byte)(number >> 8) }, Time4(time), new byte[] { 1 },
+                                  Fixed(card, Math.Min(card.Length, 12)), new byte[] { 0xFF });
                 case "RAC340":  // length, card count << 4, event, 6 BCD time, card
                     byte[] id = Fixed(card, Math.Min(card.Length, 15));
                     return Concat(new[] { (byte)(8 + id.Length), (byte)(id.Length << 4), (byte)kind,

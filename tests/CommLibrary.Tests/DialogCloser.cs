@@ -11,7 +11,6 @@ namespace CommLibrary.Tests
     public sealed class DialogCloser
     {
         public string Caption;
-        public string Text;
         private readonly Thread _thread;
 
         public DialogCloser(DialogResult answer)
@@ -37,7 +36,6 @@ namespace CommLibrary.Tests
                     foreach (Control c in AllControls(form))
                     {
                         if (c is Button && ((Button)c).DialogResult == answer) { ((Button)c).PerformClick(); return; }
-                        if (!(c is Button) && !string.IsNullOrEmpty(c.Text)) Text = c.Text;
                     }
                     form.DialogResult = answer;
                     form.Close();
