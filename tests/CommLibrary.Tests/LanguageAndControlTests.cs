@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -58,6 +60,35 @@ namespace CommLibrary.Tests
             Assert.Equal(20f, label.Font.Size);
             Assert.True(label.Font.Bold);
             CommMsg.MyFindControl(panel.Controls, "label", null);
+        }
+    
+        [DllImport("user32.dll")]
+        private static extern int GetSystemMenu(int hwnd, int revert);
+        [DllImport("user32.dll")]
+        private static extern int GetMenuItemCount(int menu);
+
+        [Fact]
+        public void LastSystemMenuItemRemoved()
+        {
+            Form form = new Form();
+            int handle = form.Handle.ToInt32();
+            int before = GetMenuItemCount(GetSystemMenu(handle, 0));
+            CommMsg.DisableMenuItem(handle);
+            Assert.Equal(before - 1, GetMenuItemCount(GetSystemMenu(handle, 0)));
+            form.Dispose();
+        }
+
+        [Fact]
+        public void NotepadShowsTheFile()
+        {
+            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "stubs"));
+            string log = Path.GetTempFileName();
+            string file = Path.GetTempFileName();
+            Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("NOTEPAD_LOG", log);
+            CommMsg.OpenNotepad(file);
+            for (int i = 0; i < 100 && File.ReadAllText(log).Length == 0; i++) Thread.Sleep(50);
+            Assert.Equal(file, File.ReadAllText(log).Trim());
         }
     }
 }
