@@ -14,11 +14,27 @@ namespace SDKLibrary.Tests
         public readonly int Port;
         private readonly DeviceServer _server;
 
+        private static readonly Random Ports = new Random();
+
+        /// <summary>
+        /// Listens on a free port below 32768: the program reads ports with Convert.ToInt16.
+        /// </summary>
         public StandIn(string model)
         {
             Model = new DeviceModel(model);
             _server = new DeviceServer(Model);
-            Port = _server.Start(0);
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    Port = _server.Start(Ports.Next(10000, 32768));
+                    return;
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    if (i == 50) throw;
+                }
+            }
         }
 
         public void Dispose() { _server.Stop(); }

@@ -1,4 +1,3 @@
-using UFScannerManagedSDK;
 
 namespace ZALRARIO
 {

@@ -1,5 +1,4 @@
 using System;
-using Suprema;
 using System.IO;
 using System.IO.Ports;
 using com.draromex.Common;

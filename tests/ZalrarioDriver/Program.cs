@@ -1,0 +1,62 @@
+using System;
+using System.Windows.Forms;
+using ZALRARIO;
+
+namespace ZalrarioDriver
+{
+    /// <summary>
+    /// ZalrarioDriver captions
+    ///     prints the window's caption and each control's "name=text".
+    /// ZalrarioDriver enrol DEVICE(0 FM-800, 1 HTA-860FP) SOCKET(0/1) ADDRESS PORT NODE [RUNS]
+    ///     fills the window, clicks Enrol (RUNS times) and prints every status text.
+    /// ZalrarioDriver text ID
+    ///     prints AppLang.GetText(ID).
+    /// </summary>
+    static class Program
+    {
+        [STAThread]
+        static int Main(string[] args)
+        {
+            clHEFSInfo.sHEFSLanguage = "en";
+            if (args[0] == "text")
+            {
+                Console.WriteLine("text: " + AppLang.GetText(args[1]));
+                return 0;
+            }
+            frmZALRARIO form = new frmZALRARIO();
+            form.Show();
+            if (args[0] == "captions")
+            {
+                Console.WriteLine("caption: " + form.Text);
+                foreach (Control c in form.Controls) Console.WriteLine("control: " + c.Name + "=" + c.Text);
+                return 0;
+            }
+            Control status = Find(form, "lblStatus");
+            Button enrol = (Button)Find(form, "btnEnroll");
+            status.TextChanged += (s, e) => Console.WriteLine("status: " + status.Text);
+            ((ComboBox)Find(form, "cboDevice")).SelectedIndex = int.Parse(args[1]);
+            ((RadioButton)Find(form, args[2] == "1" ? "rdoSocket" : "rdoChannel")).Checked = true;
+            Find(form, "txtAddress").Text = args[3];
+            Find(form, "txtPort").Text = args[4];
+            Find(form, "txtNode").Text = args[5];
+            int runs = args.Length > 6 ? int.Parse(args[6]) : 1;
+            for (int i = 0; i < runs; i++)
+            {
+                enrol.PerformClick();
+                DateTime end = DateTime.Now.AddSeconds(60);
+                while (!enrol.Enabled && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+                Console.WriteLine("done");
+            }
+            return 0;
+        }
+
+        private static Control Find(Form form, string name)
+        {
+            return form.Controls.Find(name, true)[0];
+        }
+    }
+}
