@@ -55,6 +55,11 @@ namespace DeviceStandIn
                     while ((n = stream.Read(buf, count, buf.Length - count)) > 0)
                     {
                         count += n;
+                        if (_model.IsRaw)
+                        {
+                            ServeRaw(stream, buf, ref count);
+                            continue;
+                        }
                         Request req;
                         while ((req = Frames.Parse(buf, count, _model.AgentCode)) != null)
                         {
@@ -68,6 +73,21 @@ namespace DeviceStandIn
                     }
                 }
                 catch (Exception) { }
+            }
+        }
+
+        /// <summary>Raw requests (the FV-100): each whole one in buf is answered and dropped.</summary>
+        private void ServeRaw(NetworkStream stream, byte[] buf, ref int count)
+        {
+            int length;
+            while (count >= (length = _model.RawLength(buf, count)))
+            {
+                byte[] request = new byte[length];
+                Array.Copy(buf, request, length);
+                Array.Copy(buf, length, buf, 0, count - length);
+                count -= length;
+                byte[] reply = _model.AnswerRaw(request);
+                stream.Write(reply, 0, reply.Length);
             }
         }
     }

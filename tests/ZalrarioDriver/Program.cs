@@ -9,6 +9,8 @@ namespace ZalrarioDriver
     ///     prints the window's caption and each control's "name=text".
     /// ZalrarioDriver enrol DEVICE(0 FM-800, 1 HTA-860FP) SOCKET(0/1) ADDRESS PORT NODE [RUNS]
     ///     fills the window, clicks Enrol (RUNS times) and prints every status text.
+    /// ZalrarioDriver fv ADDRESS PORT KEY MASTERKEYFILE
+    ///     fills the window's FV-100 part, clicks each of its buttons and prints every status text.
     /// ZalrarioDriver text ID
     ///     prints AppLang.GetText(ID).
     /// </summary>
@@ -34,6 +36,16 @@ namespace ZalrarioDriver
             Control status = Find(form, "lblStatus");
             Button enrol = (Button)Find(form, "btnEnroll");
             status.TextChanged += (s, e) => Console.WriteLine("status: " + status.Text);
+            if (args[0] == "fv")
+            {
+                Find(form, "txtFVAddress").Text = args[1];
+                Find(form, "txtFVPort").Text = args[2];
+                Find(form, "txtKey").Text = args[3];
+                Find(form, "txtMasterKey").Text = args[4];
+                foreach (string button in new[] { "btnFVInit", "btnFVEnroll", "btnFVReset", "btnFVLed", "btnFVTouch", "btnFVBuzzer" })
+                    ((Button)Find(form, button)).PerformClick();
+                return 0;
+            }
             ((ComboBox)Find(form, "cboDevice")).SelectedIndex = int.Parse(args[1]);
             ((RadioButton)Find(form, args[2] == "1" ? "rdoSocket" : "rdoChannel")).Checked = true;
             Find(form, "txtAddress").Text = args[3];

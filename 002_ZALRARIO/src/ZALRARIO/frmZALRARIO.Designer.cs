@@ -40,6 +40,22 @@ namespace ZALRARIO
             this.rdoSocket = new System.Windows.Forms.RadioButton();
             this.btnEnroll = new System.Windows.Forms.Button();
             this.lblStatus = new System.Windows.Forms.Label();
+            this.grpFV100 = new System.Windows.Forms.GroupBox();
+            this.lblFVAddress = new System.Windows.Forms.Label();
+            this.txtFVAddress = new System.Windows.Forms.TextBox();
+            this.lblFVPort = new System.Windows.Forms.Label();
+            this.txtFVPort = new System.Windows.Forms.TextBox();
+            this.lblKey = new System.Windows.Forms.Label();
+            this.txtKey = new System.Windows.Forms.TextBox();
+            this.lblMasterKey = new System.Windows.Forms.Label();
+            this.txtMasterKey = new System.Windows.Forms.TextBox();
+            this.btnFVInit = new System.Windows.Forms.Button();
+            this.btnFVEnroll = new System.Windows.Forms.Button();
+            this.btnFVReset = new System.Windows.Forms.Button();
+            this.btnFVLed = new System.Windows.Forms.Button();
+            this.btnFVTouch = new System.Windows.Forms.Button();
+            this.btnFVBuzzer = new System.Windows.Forms.Button();
+            this.grpFV100.SuspendLayout();
             this.SuspendLayout();
             //
             // lblAddress
@@ -126,11 +142,134 @@ namespace ZALRARIO
             //
             this.lblStatus.Location = new System.Drawing.Point(12, 178);
             this.lblStatus.Name = "lblStatus";
-            this.lblStatus.Size = new System.Drawing.Size(400, 40);
+            this.lblStatus.Size = new System.Drawing.Size(680, 40);
+            //
+            // grpFV100
+            //
+            this.grpFV100.Controls.Add(this.lblFVAddress);
+            this.grpFV100.Controls.Add(this.txtFVAddress);
+            this.grpFV100.Controls.Add(this.lblFVPort);
+            this.grpFV100.Controls.Add(this.txtFVPort);
+            this.grpFV100.Controls.Add(this.lblKey);
+            this.grpFV100.Controls.Add(this.txtKey);
+            this.grpFV100.Controls.Add(this.lblMasterKey);
+            this.grpFV100.Controls.Add(this.txtMasterKey);
+            this.grpFV100.Controls.Add(this.btnFVInit);
+            this.grpFV100.Controls.Add(this.btnFVEnroll);
+            this.grpFV100.Controls.Add(this.btnFVReset);
+            this.grpFV100.Controls.Add(this.btnFVLed);
+            this.grpFV100.Controls.Add(this.btnFVTouch);
+            this.grpFV100.Controls.Add(this.btnFVBuzzer);
+            this.grpFV100.Location = new System.Drawing.Point(300, 4);
+            this.grpFV100.Name = "grpFV100";
+            this.grpFV100.Size = new System.Drawing.Size(390, 170);
+            this.grpFV100.Text = "FV-100";
+            //
+            // lblFVAddress
+            //
+            this.lblFVAddress.Location = new System.Drawing.Point(8, 20);
+            this.lblFVAddress.Name = "lblFVAddress";
+            this.lblFVAddress.Size = new System.Drawing.Size(100, 20);
+            this.lblFVAddress.Text = "Address";
+            //
+            // txtFVAddress
+            //
+            this.txtFVAddress.Location = new System.Drawing.Point(112, 17);
+            this.txtFVAddress.Name = "txtFVAddress";
+            this.txtFVAddress.Size = new System.Drawing.Size(150, 20);
+            this.txtFVAddress.Text = "127.0.0.1";
+            //
+            // lblFVPort
+            //
+            this.lblFVPort.Location = new System.Drawing.Point(8, 46);
+            this.lblFVPort.Name = "lblFVPort";
+            this.lblFVPort.Size = new System.Drawing.Size(100, 20);
+            this.lblFVPort.Text = "Port";
+            //
+            // txtFVPort
+            //
+            this.txtFVPort.Location = new System.Drawing.Point(112, 43);
+            this.txtFVPort.Name = "txtFVPort";
+            this.txtFVPort.Size = new System.Drawing.Size(60, 20);
+            this.txtFVPort.Text = "4002";
+            //
+            // lblKey
+            //
+            this.lblKey.Location = new System.Drawing.Point(8, 72);
+            this.lblKey.Name = "lblKey";
+            this.lblKey.Size = new System.Drawing.Size(100, 20);
+            this.lblKey.Text = "Key";
+            //
+            // txtKey
+            //
+            this.txtKey.Location = new System.Drawing.Point(112, 69);
+            this.txtKey.Name = "txtKey";
+            this.txtKey.Size = new System.Drawing.Size(270, 20);
+            //
+            // lblMasterKey
+            //
+            this.lblMasterKey.Location = new System.Drawing.Point(8, 98);
+            this.lblMasterKey.Name = "lblMasterKey";
+            this.lblMasterKey.Size = new System.Drawing.Size(100, 20);
+            this.lblMasterKey.Text = "Master key file";
+            //
+            // txtMasterKey
+            //
+            this.txtMasterKey.Location = new System.Drawing.Point(112, 95);
+            this.txtMasterKey.Name = "txtMasterKey";
+            this.txtMasterKey.Size = new System.Drawing.Size(270, 20);
+            //
+            // btnFVInit
+            //
+            this.btnFVInit.Location = new System.Drawing.Point(8, 128);
+            this.btnFVInit.Name = "btnFVInit";
+            this.btnFVInit.Size = new System.Drawing.Size(56, 25);
+            this.btnFVInit.Text = "Init";
+            this.btnFVInit.Click += new System.EventHandler(this.btnFV_Click);
+            //
+            // btnFVEnroll
+            //
+            this.btnFVEnroll.Location = new System.Drawing.Point(70, 128);
+            this.btnFVEnroll.Name = "btnFVEnroll";
+            this.btnFVEnroll.Size = new System.Drawing.Size(56, 25);
+            this.btnFVEnroll.Text = "Enrol";
+            this.btnFVEnroll.Click += new System.EventHandler(this.btnFV_Click);
+            //
+            // btnFVReset
+            //
+            this.btnFVReset.Location = new System.Drawing.Point(132, 128);
+            this.btnFVReset.Name = "btnFVReset";
+            this.btnFVReset.Size = new System.Drawing.Size(56, 25);
+            this.btnFVReset.Text = "Reset";
+            this.btnFVReset.Click += new System.EventHandler(this.btnFV_Click);
+            //
+            // btnFVLed
+            //
+            this.btnFVLed.Location = new System.Drawing.Point(194, 128);
+            this.btnFVLed.Name = "btnFVLed";
+            this.btnFVLed.Size = new System.Drawing.Size(56, 25);
+            this.btnFVLed.Text = "LED";
+            this.btnFVLed.Click += new System.EventHandler(this.btnFV_Click);
+            //
+            // btnFVTouch
+            //
+            this.btnFVTouch.Location = new System.Drawing.Point(256, 128);
+            this.btnFVTouch.Name = "btnFVTouch";
+            this.btnFVTouch.Size = new System.Drawing.Size(56, 25);
+            this.btnFVTouch.Text = "Touch";
+            this.btnFVTouch.Click += new System.EventHandler(this.btnFV_Click);
+            //
+            // btnFVBuzzer
+            //
+            this.btnFVBuzzer.Location = new System.Drawing.Point(318, 128);
+            this.btnFVBuzzer.Name = "btnFVBuzzer";
+            this.btnFVBuzzer.Size = new System.Drawing.Size(64, 25);
+            this.btnFVBuzzer.Text = "Buzzer";
+            this.btnFVBuzzer.Click += new System.EventHandler(this.btnFV_Click);
             //
             // frmZALRARIO
             //
-            this.ClientSize = new System.Drawing.Size(424, 230);
+            this.ClientSize = new System.Drawing.Size(700, 230);
             this.Controls.Add(this.lblAddress);
             this.Controls.Add(this.txtAddress);
             this.Controls.Add(this.lblPort);
@@ -143,8 +282,10 @@ namespace ZALRARIO
             this.Controls.Add(this.rdoSocket);
             this.Controls.Add(this.btnEnroll);
             this.Controls.Add(this.lblStatus);
+            this.Controls.Add(this.grpFV100);
             this.Name = "frmZALRARIO";
             this.Text = "frmZALRARIO";
+            this.grpFV100.ResumeLayout(false);
             this.ResumeLayout(false);
         }
 
@@ -162,5 +303,20 @@ namespace ZALRARIO
         private System.Windows.Forms.RadioButton rdoSocket;
         private System.Windows.Forms.Button btnEnroll;
         private System.Windows.Forms.Label lblStatus;
+        private System.Windows.Forms.GroupBox grpFV100;
+        private System.Windows.Forms.Label lblFVAddress;
+        private System.Windows.Forms.TextBox txtFVAddress;
+        private System.Windows.Forms.Label lblFVPort;
+        private System.Windows.Forms.TextBox txtFVPort;
+        private System.Windows.Forms.Label lblKey;
+        private System.Windows.Forms.TextBox txtKey;
+        private System.Windows.Forms.Label lblMasterKey;
+        private System.Windows.Forms.TextBox txtMasterKey;
+        private System.Windows.Forms.Button btnFVInit;
+        private System.Windows.Forms.Button btnFVEnroll;
+        private System.Windows.Forms.Button btnFVReset;
+        private System.Windows.Forms.Button btnFVLed;
+        private System.Windows.Forms.Button btnFVTouch;
+        private System.Windows.Forms.Button btnFVBuzzer;
     }
 }

@@ -18,8 +18,8 @@ namespace SDKLibrary.CommunicateTools
         #region MEMBERS
         private string           _Host;                                             // IP or host name
         private int              _Port;                                             // TCP port
-        private TcpClient        _Client;
-        private NetworkStream    _Stream;
+        protected TcpClient      _Client;
+        protected NetworkStream  _Stream;
         #endregion MEMBERS
 
         #region CONTRUCT & DESTORY
