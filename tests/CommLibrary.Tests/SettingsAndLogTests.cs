@@ -27,14 +27,14 @@ namespace CommLibrary.Tests
             Assert.Equal("dflt", ini.GetKey(Path.Combine(dir, "Config.xml"), "Empty", "dflt"));
         }
 
+        /// <summary>
+        /// CommMsg.AppendLog writes beside the program (Application.StartupPath): its test runs in
+        /// ZALRARIO.Tests, through a program of its own.
+        /// </summary>
         [Fact]
-        public void LogsAppendTextAndBytes()
+        public void ErrorsAppendTextAndBytes()
         {
             string mark = Guid.NewGuid().ToString("N");
-            CommMsg.AppendLog(mark);
-            string log = Path.Combine(System.Windows.Forms.Application.StartupPath, "Logs", DateTime.Now.ToString("yyyyMMdd") + ".log");
-            Assert.Contains("," + mark, File.ReadAllText(log));
-
             ErrList.AddErr(mark);
             Assert.Contains(mark + "  ", File.ReadAllText(AppBase + "Errorlog.text"));
 

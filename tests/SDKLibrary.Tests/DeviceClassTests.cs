@@ -7,15 +7,6 @@ namespace SDKLibrary.Tests
 {
     public class DeviceClassTests
     {
-        private static byte[] Card(string id, bool legal)
-        {
-            byte[] card = new byte[20];
-            for (int i = 0; i < id.Length; i++) card[i] = (byte)id[i];
-            card[16] = 1;
-            card[17] = (byte)(legal ? 1 : 0);
-            return card;
-        }
-
         [Fact]
         public void Hta8x0TimeCardsMemoryAndReads()
         {
@@ -35,8 +26,8 @@ namespace SDKLibrary.Tests
                 Assert.False(hta.DoWriteTime(new byte[] { 0x24, 0x13, 0x01, 1, 0, 0, 0 }, ref error));
                 Assert.Equal(ADeviceBase.ERROR_CMD_NOT_EXEC, error);
 
-                Assert.True(hta.DoAddCard(Card("1001", true), ref error));
-                Assert.True(hta.DoAddCmpCard(Concat(Card("1002", false), Card("1003", true)), ref error));
+                Assert.True(hta.DoAddCard(HtaTests.Card("1001", true), ref error));
+                Assert.True(hta.DoAddCmpCard(Concat(HtaTests.Card("1002", false), HtaTests.Card("1003", true)), ref error));
                 Assert.True(hta.DoWT_READ_LEGAL(new byte[] { 0, 0 }, buf, ref size, ref error));
                 Assert.Equal(2, buf[0]);
                 Assert.Equal(1 + 2 * 16, size);

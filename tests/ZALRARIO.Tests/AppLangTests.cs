@@ -34,6 +34,16 @@ namespace ZALRARIO.Tests
         }
 
         [Fact]
+        public void LogLineAppendedBesideTheProgram()
+        {
+            string mark = Guid.NewGuid().ToString("N");
+            string output = Driver.Run(Environment.CurrentDirectory, "log", mark);
+            string logs = output.Substring(output.IndexOf("logs: ") + 6).Trim();
+            string log = File.ReadAllText(Path.Combine(logs, DateTime.Now.ToString("yyyyMMdd") + ".log"));
+            Assert.Matches(@"\d{4}/\d\d/\d\d \d\d:\d\d:\d\d," + mark, log);
+        }
+
+        [Fact]
         public void DefaultLanguageWrittenThenRead()
         {
             Assert.Equal("EN", AppLang.ReadDefaultLanguage());

@@ -13,6 +13,8 @@ namespace ZalrarioDriver
     ///     fills the window's FV-100 part, clicks each of its buttons and prints every status text.
     /// ZalrarioDriver text ID
     ///     prints AppLang.GetText(ID).
+    /// ZalrarioDriver log TEXT
+    ///     appends TEXT to the program's log (CommMsg.AppendLog) and prints the log folder.
     /// </summary>
     static class Program
     {
@@ -20,6 +22,12 @@ namespace ZalrarioDriver
         static int Main(string[] args)
         {
             clHEFSInfo.sHEFSLanguage = "en";
+            if (args[0] == "log")
+            {
+                CommLibrary.CommMsg.AppendLog(args[1]);
+                Console.WriteLine("logs: " + System.IO.Path.Combine(Application.StartupPath, "Logs"));
+                return 0;
+            }
             if (args[0] == "text")
             {
                 Console.WriteLine("text: " + AppLang.GetText(args[1]));
