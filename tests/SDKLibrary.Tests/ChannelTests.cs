@@ -72,9 +72,12 @@ namespace SDKLibrary.Tests
                 Assert.Equal(new byte[] { 0x42, 1, 3, 0, 0x01, 0x4A, 0, 0xFE, 1, 0x4A, 0x03 }, Slice(reply, 0, 11));
                 Assert.Equal(CRC16.GenCRC16(reply, 11), reply[11] | reply[12] << 8);
 
+                byte[] capture = CAGC1991.sWriteEncode24(1, 4, new byte[] { 0x4B });
+                Assert.Equal(0x4B, com.Talk(capture, 0, capture.Length)[5]);
+
                 // A 0x19 frame the FM-800 does not serve is answered with a non-zero status.
                 byte[] read = CAGC1991.sReadEncode(1, 4, 1, null);
-                reply = com.Talk(read, 0, read.Length);
+                reply = com.EndTalk(com.BeginTalk(read, 0, read.Length, null, null));
                 Assert.Equal(0x91, reply[0]);
                 Assert.NotEqual(0, reply[7]);
                 com.Close();
