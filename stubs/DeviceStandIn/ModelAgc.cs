@@ -96,11 +96,7 @@ namespace DeviceStandIn
         private static byte[] Area(byte[] area, byte[] payload, bool write)
         {
             if (payload.Length < 4) throw new BadDataException();
-            int position = payload[0] | payload[1] << 8, length = payload[2] | payload[3] << 8;
-            if (!write) return Slice(area, position, length);
-            Slice(area, position, length);
-            Array.Copy(Slice(payload, 4, length), 0, area, position, length);
-            return null;
+            return Window(area, payload[0] | payload[1] << 8, payload[2] | payload[3] << 8, payload, 4, write);
         }
     }
 }

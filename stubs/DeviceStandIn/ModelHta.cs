@@ -127,10 +127,15 @@ namespace DeviceStandIn
         private static byte[] Memory(byte[] area, byte[] payload, bool write)
         {
             if (payload.Length < 6) throw new BadDataException();
-            int address = BitConverter.ToInt32(payload, 0), length = payload[4] | payload[5] << 8;
+            return Window(area, BitConverter.ToInt32(payload, 0), payload[4] | payload[5] << 8, payload, 6, write);
+        }
+
+        /// <summary>Reads length bytes of area at address, or writes them from payload at dataAt.</summary>
+        private static byte[] Window(byte[] area, int address, int length, byte[] payload, int dataAt, bool write)
+        {
             Slice(area, address, length);
             if (!write) return Slice(area, address, length);
-            Array.Copy(Slice(payload, 6, length), 0, area, address, length);
+            Array.Copy(Slice(payload, dataAt, length), 0, area, address, length);
             return null;
         }
 
