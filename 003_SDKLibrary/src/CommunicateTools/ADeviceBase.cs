@@ -176,15 +176,9 @@ namespace SDKLibrary.CommunicateTools
         /// </summary>
         protected bool TalkFrame( byte[] inFrame, byte[] outBuffer, ref int outBufSize, ref int ioErrorCode )
         {
-            byte[] ltReply = this._Communicate.Talk( inFrame, 0, inFrame.Length );
+            byte[] ltReply = this.TalkReply( inFrame, 0x91, ACommunicateBase.MIN_READ_BUFFER_LENGTH, 7, ref ioErrorCode );
             if( ltReply == null ){
-                return this.Fail( ERROR_TIMEOUT, ref ioErrorCode );
-            }
-            if( ltReply.Length < ACommunicateBase.MIN_READ_BUFFER_LENGTH || ltReply[0] != 0x91 ){
-                return this.Fail( ERROR_CHECKSUM, ref ioErrorCode );
-            }
-            if( ltReply[7] != 0 ){
-                return this.Fail( ERROR_CMD_NOT_EXEC, ref ioErrorCode );
+                return false;
             }
             int ltLength = ltReply[9];
             int ltStart = 10;
@@ -195,13 +189,38 @@ namespace SDKLibrary.CommunicateTools
             if( ltReply.Length < ltStart + ltLength + 3 ){
                 return this.Fail( ERROR_CHECKSUM, ref ioErrorCode );
             }
+            return this.CopyReply( ltReply, ltStart, ltLength, outBuffer, ref outBufSize, ref ioErrorCode );
+        }
+
+        /// <summary>
+        /// Sends a frame; the reply when it came, starts with inMark, is long enough and carries a
+        /// zero status at inStatusOffset, else null with the error set.
+        /// </summary>
+        protected byte[] TalkReply( byte[] inFrame, byte inMark, int inMinLength, int inStatusOffset, ref int ioErrorCode )
+        {
+            byte[] ltReply = this._Communicate.Talk( inFrame, 0, inFrame.Length );
+            int ltError = ltReply == null ? ERROR_TIMEOUT
+                        : ltReply.Length < inMinLength || ltReply[0] != inMark ? ERROR_CHECKSUM
+                        : ltReply[inStatusOffset] != 0 ? ERROR_CMD_NOT_EXEC : 0;
+            if( ltError != 0 ){
+                this.Fail( ltError, ref ioErrorCode );
+                return null;
+            }
+            return ltReply;
+        }
+
+        /// <summary>
+        /// Copies inLength bytes of the reply from inStart into outBuffer (when given).
+        /// </summary>
+        protected bool CopyReply( byte[] inReply, int inStart, int inLength, byte[] outBuffer, ref int outBufSize, ref int ioErrorCode )
+        {
             if( outBuffer != null ){
-                if( outBuffer.Length < ltLength ){
+                if( outBuffer.Length < inLength ){
                     return this.Fail( ERROR_BUFFER_MISMATCH, ref ioErrorCode );
                 }
-                Array.Copy( ltReply, ltStart, outBuffer, 0, ltLength );
+                Array.Copy( inReply, inStart, outBuffer, 0, inLength );
             }
-            outBufSize = ltLength;
+            outBufSize = inLength;
             return true;
         }
         #endregion // TOOLS

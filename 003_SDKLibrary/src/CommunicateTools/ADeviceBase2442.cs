@@ -39,24 +39,8 @@ namespace SDKLibrary.CommunicateTools
 
         private bool TalkFrame24( byte[] inFrame, byte[] outBuffer, ref int outBufSize, ref int ioErrorCode )
         {
-            byte[] ltReply = this._Communicate.Talk( inFrame, 0, inFrame.Length );
-            if( ltReply == null ){
-                return this.Fail( ERROR_TIMEOUT, ref ioErrorCode );
-            }
-            if( ltReply.Length < ACommunicateBase.MIN_READ_BUFFER_LENGTH24 || ltReply[0] != 0x42 ){
-                return this.Fail( ERROR_CHECKSUM, ref ioErrorCode );
-            }
-            if( ltReply[REPLY_STATUS_OFFSET] != 0 ){
-                return this.Fail( ERROR_CMD_NOT_EXEC, ref ioErrorCode );
-            }
-            if( outBuffer != null ){
-                if( outBuffer.Length < ltReply.Length ){
-                    return this.Fail( ERROR_BUFFER_MISMATCH, ref ioErrorCode );
-                }
-                Array.Copy( ltReply, outBuffer, ltReply.Length );
-            }
-            outBufSize = ltReply.Length;
-            return true;
+            byte[] ltReply = this.TalkReply( inFrame, 0x42, ACommunicateBase.MIN_READ_BUFFER_LENGTH24, REPLY_STATUS_OFFSET, ref ioErrorCode );
+            return ltReply != null && this.CopyReply( ltReply, 0, ltReply.Length, outBuffer, ref outBufSize, ref ioErrorCode );
         }
     }
 }
