@@ -288,7 +288,7 @@ namespace CommLibrary
         /// <returns>驗證通過返回true，否則返回false</returns>
         public static bool isCheckIP(string strInput)
         {
-            string reg = @"(25[0-5]|2[0-4]\d|[0-1]\d{2}|[1-9]?\d)";//正則表達式
+            string reg = @"^(25[0-5]|2[0-4]\d|[0-1]\d{2}|[1-9]?\d)(\.(25[0-5]|2[0-4]\d|[0-1]\d{2}|[1-9]?\d)){3}$";//正則表達式
 
             Regex r = new Regex(reg);
             return r.IsMatch(strInput);
@@ -612,7 +612,7 @@ namespace CommLibrary
             int iRet = 0;
             for (int nCount=0; nCount<length; nCount++)
             {
-                iRet = iRet + (buffer[nCount] << (4 * nCount));
+                iRet = iRet + (buffer[start + nCount] << (8 * nCount));
             }
             return iRet;
         }
@@ -623,12 +623,11 @@ namespace CommLibrary
             string strTmp = "";
             for (length = 0; length < buffer.Length; length++)
             {
-                // Each byte becomes the char with the same code. A zero byte is appended before
-                // returning, so the result ends with '\0' when one is found.
-                strTmp = strTmp + Convert.ToChar(buffer[length]);
-
+                // Each byte becomes the char with the same code, up to the first zero byte.
                 if (buffer[length] == 0)
                     return strTmp;
+
+                strTmp = strTmp + Convert.ToChar(buffer[length]);
             }
 
             return strTmp;
@@ -712,10 +711,12 @@ namespace CommLibrary
                 {
                     if (ctrl.Name.ToUpper() == ControlName.ToUpper())
                     {
+                        Ctrl = ctrl;
                         break;
                     }
                 }
-                FindControlByName(ctrl.Controls, ControlName);
+                Ctrl = FindControlByName(ctrl.Controls, ControlName);
+                if (Ctrl != null) break;
             }
 
             return Ctrl;
@@ -724,7 +725,7 @@ namespace CommLibrary
         /// <summary>
         /// 對外公開的控件鎖定方法
         /// </summary>
-        public static void MyFindControl(Control.ControlCollection  ctrls, string ControlName, object obj)
+        public static void MyFindControl(Control.ControlCollection  ctrls, string ControlName, ref object obj)
         {
             obj = FindControlByName(ctrls, ControlName);
         }

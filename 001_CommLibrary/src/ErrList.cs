@@ -13,9 +13,7 @@ namespace CommLibrary
         {
             string filepath = System.AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
             filepath += @"PollingData.txt";
-            // OpenOrCreate does not truncate and writes from offset zero. Each call therefore
-            // overwrites the start of the file, and any longer old tail stays in place.
-            FileStream fs = System.IO.File.Open(@filepath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            FileStream fs = System.IO.File.Open(@filepath, FileMode.Create, FileAccess.ReadWrite);
             BinaryWriter w = new BinaryWriter(fs);
             w.Write(databuffer);
             w.Close();

@@ -29,8 +29,9 @@ namespace CommLibrary.Tests
         [Fact]
         public void ByteArraysAndStrings()
         {
-            Assert.Equal(0x21, CommMsg.ByteArrayToInt(new byte[] { 1, 2 }, 0, 2));
-            Assert.Equal("AB\0", CommMsg.ByteArrayToString(new byte[] { 0x41, 0x42, 0, 0x43 }));
+            Assert.Equal(0x1234, CommMsg.ByteArrayToInt(new byte[] { 0x34, 0x12 }, 0, 2));
+            Assert.Equal(7, CommMsg.ByteArrayToInt(new byte[] { 0x05, 0x07 }, 1, 1));
+            Assert.Equal("AB", CommMsg.ByteArrayToString(new byte[] { 0x41, 0x42, 0, 0x43 }));
             Assert.Equal("AB", CommMsg.ByteArrayToString(new byte[] { 0x41, 0x42, 0x43 }, 2));
             Assert.Equal("BC", CommMsg.ByteArrayToString(new byte[] { 0x41, 0x42, 0x43 }, 1, 2));
             Assert.Equal(new byte[] { 0x41, 0x42 }, CommMsg.StringToByteArray("AB"));

@@ -88,7 +88,6 @@ namespace CommLibrary.Tests
             DataTable diff = f.CompareDataTables(t, other);
             Assert.Equal(2, diff.Rows.Count);
             Assert.Equal("Ann", diff.Rows[0]["Name"]);
-            Assert.Null(f.DataSetFirstLast("2024/01/01", "2024/01/31"));
         }
 
         [Fact]

@@ -59,7 +59,21 @@ namespace CommLibrary.Tests
             CommMsg.SetFontSize(panel, 20);
             Assert.Equal(20f, label.Font.Size);
             Assert.True(label.Font.Bold);
-            CommMsg.MyFindControl(panel.Controls, "label", null);
+        }
+
+        [Fact]
+        public void UserControlFoundByNameAtAnyDepth()
+        {
+            Panel outer = new Panel(), inner = new Panel();
+            UserControl card = new UserControl { Name = "cardView" };
+            inner.Controls.Add(card);
+            outer.Controls.Add(new Label { Name = "cardview" });
+            outer.Controls.Add(inner);
+            object found = null;
+            CommMsg.MyFindControl(outer.Controls, "CARDVIEW", ref found);
+            Assert.Same(card, found);
+            CommMsg.MyFindControl(outer.Controls, "missing", ref found);
+            Assert.Null(found);
         }
     
         [DllImport("user32.dll")]

@@ -38,10 +38,9 @@ namespace CommLibrary.Tests
             ErrList.AddErr(mark);
             Assert.Contains(mark + "  ", File.ReadAllText(AppBase + "Errorlog.text"));
 
-            ErrList.AddErr(new byte[] { 1, 2, 3, 4 });
-            ErrList.AddErr(new byte[] { 9 });
-            byte[] polled = File.ReadAllBytes(AppBase + "PollingData.txt");
-            Assert.Equal(new byte[] { 9, 2, 3, 4 }, polled);
+            ErrList.AddErr(new byte[] { 0x19, 1, 2, 3, 0x91 });
+            ErrList.AddErr(new byte[] { 0xAA, 0xBB });
+            Assert.Equal(new byte[] { 0xAA, 0xBB }, File.ReadAllBytes(AppBase + "PollingData.txt"));
         }
     }
 }

@@ -37,8 +37,11 @@ namespace CommLibrary.Tests
             Assert.False(CommMsg.IsIpAddress("1..2.3"));
             Assert.False(CommMsg.IsIpAddress("1.2.3."));
             Assert.False(CommMsg.IsIpAddress("1.2.3.a"));
-            Assert.True(CommMsg.isCheckIP("10.0.0.1"));
-            Assert.False(CommMsg.isCheckIP("abc"));
+            Assert.True(CommMsg.isCheckIP("192.168.1.20"));
+            Assert.False(CommMsg.isCheckIP("256.1.1.1"));
+            Assert.False(CommMsg.isCheckIP("1.2.3"));
+            Assert.False(CommMsg.isCheckIP("a1"));
+            Assert.False(CommMsg.isCheckIP(""));
         }
 
         [Fact]
