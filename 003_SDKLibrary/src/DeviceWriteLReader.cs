@@ -44,8 +44,7 @@ public class DeviceWriteLReader: IDeviceWrite
         linkdevice.MyCommunicate = Comm;
         linkdevice.MyDeviceAGC = AGC;
 
-        // Stays -1 on every path; the per-write results go to ret2 and are overwritten each time.
-        int ret = -1;
+        // 0 when every write is accepted, else the code of the last refused write.
         int ret2 = 0;
 
         int timing = 0;
@@ -173,7 +172,7 @@ public class DeviceWriteLReader: IDeviceWrite
         }
         //disable com and pc link
         SYRANOR2400DLL.CloseChannel(handle);
-        return ret;
+        return ret2;
     }
     public string pAddress
     {

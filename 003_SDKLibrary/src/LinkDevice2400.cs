@@ -101,6 +101,7 @@ namespace SDKLibrary
             // This uses whatever MyDeviceAGC is set at the time, so a channel must already be
             // open; DoSetMifareCardData opens one first.
             _MyDeviceAGC.DoSetSlaveDevice(SendData, ref Ret);
+            if (Ret != 0) ErrorCode = Ret;
 
             return Ret;
         }
@@ -177,9 +178,9 @@ namespace SDKLibrary
             int ActualDeviceCounter = 0;
             int Tmp = 0;
 
-            // The scan range is always 0 to 29; SearchRangeStart and SearchRangeEnd are not passed
-            // on. RecData must be allocated by the caller.
-            if (_MyDeviceAGC.DoGetLiveDeviece(0, 29, RecData, ref Ret, ref Tmp))
+            // The scan covers SearchRangeStart to SearchRangeEnd. RecData must be allocated by the
+            // caller.
+            if (_MyDeviceAGC.DoGetLiveDeviece(SearchRangeStart, SearchRangeEnd, RecData, ref Ret, ref Tmp))
             {
                 _Timeout = 3000;
 
@@ -464,7 +465,21 @@ namespace SDKLibrary
         //设置日时间表
         public bool SetTimeAction(List<string> inList)
         {
-            return false;
+            bool rt = true;
+
+            uint ProdId = 0;
+            SYRANOR2400DLL.OpenChannel(_address, Convert.ToInt32(_addressExt), ref ProdId);
+            _MyCommunicate = SYRANOR2400DLL.GetCommunicateTool_ByHandle(ProdId);
+            _MyDeviceAGC = new CDeviceAGC(_MyCommunicate, _nodeid, null);
+
+            foreach (string s in inList)
+            {
+                rt = SetTimeAction(s) && rt;
+            }
+
+            SYRANOR2400DLL.CloseChannel(ProdId);
+
+            return rt;
         }
 
         public bool SetTimeSec(List<string> inList)

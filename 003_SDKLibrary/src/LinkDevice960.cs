@@ -640,8 +640,8 @@ namespace SDKLibrary
             uint ComHandle = 0;
             int timeout = 2 * 2500;    //超时时间
             int recvLength = 0;
-            int wLength = VerData.Length;
             byte[] wReadData = new byte[20];
+            int wLength = wReadData.Length;
             //打开通讯句柄
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             //*********读一遍取到原始值********
@@ -669,8 +669,6 @@ namespace SDKLibrary
                     CloseChannel(ComHandle);
                     return ret;//不对返回原值
                 }
-                // The write length comes from VerData.Length, not from the 20-byte buffer being
-                // sent.
                 ret = THDACS.hacSetSysParaData(int.Parse(nodeid), wReadData, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -704,7 +702,7 @@ namespace SDKLibrary
             {
                 address = ip.ToString();
             }
-            int result2 = THDACS.hacOpenChannelEX(address, System.Convert.ToInt16(port), 1, ref ComHandle, 2 * 2500);
+            int result2 = THDACS.hacOpenChannelEX(address, System.Convert.ToInt32(port), 1, ref ComHandle, 2 * 2500);
             if (result2 == 0)
             {
                 result2 = THDACS.hacFingerPrinterQueryUser(System.Convert.ToInt16(nodeid), ComHandle, cardnum.Length, cardnum, fingerData, FingerData2, ref byIdentifyType,ref ret,15000);
@@ -756,7 +754,7 @@ namespace SDKLibrary
             {
                 address = ip.ToString();
             }
-            int result2 = THDACS.hacOpenChannelEX(address, System.Convert.ToInt16(port), 1, ref ComHandle, 2 * 2500);
+            int result2 = THDACS.hacOpenChannelEX(address, System.Convert.ToInt32(port), 1, ref ComHandle, 2 * 2500);
             if (result2 == 0)
             {
                 result2 = THDACS.hacFingerPrinterUpdateMasterFP(System.Convert.ToInt16(nodeid), ComHandle, f1, f2, ref byIdentifyType, 15000);
@@ -786,7 +784,7 @@ namespace SDKLibrary
             {
                 address = ip.ToString();
             }
-            int result2 = THDACS.hacOpenChannelEX(address, System.Convert.ToInt16(port), 1, ref ComHandle, 2 * 2500);
+            int result2 = THDACS.hacOpenChannelEX(address, System.Convert.ToInt32(port), 1, ref ComHandle, 2 * 2500);
             if (result2 == 0)
             {
                 result2 = THDACS.hacFingerPrinterDeleteFP(System.Convert.ToInt16(nodeid), ComHandle, ref byIdentifyType, 15000);

@@ -17,7 +17,6 @@ namespace DeviceStandIn
         private TimeSpan _clockOffset = TimeSpan.Zero;
         private readonly Dictionary<int, byte[]> _tables = new Dictionary<int, byte[]>();
         private readonly List<byte[]> _events = new List<byte[]>();
-        private readonly Dictionary<int, byte[]> _fixedReads = new Dictionary<int, byte[]>();
 
         /// <summary>Thrown by a table handler for data it cannot take.</summary>
         private class BadDataException : Exception { }
@@ -42,7 +41,6 @@ namespace DeviceStandIn
                 try
                 {
                     data = req.Family == 1 && req.Command == 0x10 ? Poll(table)
-                         : req.Command == 0x00 && _fixedReads.ContainsKey(table) ? _fixedReads[table]
                          : Serve(req.Family, req.Command, table, payload);
                     if (data == null) status = STATUS_UNSUPPORTED;
                 }
@@ -101,8 +99,6 @@ namespace DeviceStandIn
             }
         }
 
-        public int EventCount { get { lock (this) return _events.Count; } }
-
         /// <summary>Answers a poll: the count, then the records after lastIndex.</summary>
         private byte[] Poll(int lastIndex)
         {
@@ -125,10 +121,10 @@ namespace DeviceStandIn
                 case "HTA":     // 4 time, 2 detail (low first), 16 name
                     return Concat(Time4(time), new byte[] { (byte)kind, 0 }, Fixed(card, 16));
                 case "AGC":
-                case "HDE200":  // record number (2, low first), 4 time, method 1, ASCII card, 0xFF
+                case "HDE200":  // record number (2, low first), 4 time, method 1, ASCII card padded with 0xFF to 12, kind
                     int number = _events.Count + 1;
                     return Concat(new[] { (byte)number, (byte)(number >> 8) }, Time4(time), new byte[] { 1 },
-                                  Fixed(card, Math.Min(card.Length, 12)), new byte[] { 0xFF });
+                                  Fixed(card.PadRight(12, (char)0xFF), 12), new byte[] { (byte)kind });
                 case "RAC340":  // length, card count << 4, event, 6 BCD time, card
                     byte[] id = Fixed(card, Math.Min(card.Length, 15));
                     return Concat(new[] { (byte)(8 + id.Length), (byte)(id.Length << 4), (byte)kind,
@@ -146,9 +142,6 @@ namespace DeviceStandIn
         private static byte[] Ack(byte table) { return new[] { table }; }
 
         private byte[] Stored(int key) { byte[] v; return _tables.TryGetValue(key, out v) ? v : null; }
-
-        /// <summary>Makes every read of a table answer these bytes, as another firmware would.</summary>
-        public void AnswerReads(int table, byte[] data) { lock (this) _fixedReads[table] = data; }
 
         /// <summary>What a table holds as last written, or null.</summary>
         public byte[] Table(int key) { lock (this) return Stored(key); }

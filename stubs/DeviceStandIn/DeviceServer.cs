@@ -13,8 +13,6 @@ namespace DeviceStandIn
 
         public DeviceServer(DeviceModel model) { _model = model; }
 
-        public DeviceModel Model { get { return _model; } }
-
         /// <summary>
         /// Starts listening; port 0 takes a free one. Returns the port.
         /// </summary>

@@ -144,8 +144,8 @@ int hacSetSysParaData(int id, unsigned char *data, int len, unsigned int h, int 
 {
     Node *n = node_of(id, h);
     if (n == NULL) return ERR_NOT_OPEN;
-    if (data == NULL || len <= 0) return ERR_ARGUMENT;
-    memcpy(n->sys_para, data, len < SYS_PARA_SIZE ? len : SYS_PARA_SIZE);
+    if (data == NULL || len != SYS_PARA_SIZE) return ERR_ARGUMENT;
+    memcpy(n->sys_para, data, SYS_PARA_SIZE);
     return 0;
 }
 

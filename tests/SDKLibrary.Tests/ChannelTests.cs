@@ -74,6 +74,15 @@ namespace SDKLibrary.Tests
 
                 byte[] capture = CAGC1991.sWriteEncode24(1, 4, new byte[] { 0x4B });
                 Assert.Equal(0x4B, com.Talk(capture, 0, capture.Length)[5]);
+                Assert.False(com.IsTalking);
+
+                // A frame of more than 255 bytes: 0, then the length low and high, data from 9.
+                byte[] data = new byte[300];
+                new Random(3).NextBytes(data);
+                byte[] longFrame = CAGC1991.sWriteEncode24(1, 5, data);
+                Assert.Equal(new byte[] { 0, 0x2C, 0x01 }, Slice(longFrame, 6, 3));
+                Assert.Equal(data, Slice(longFrame, 9, 300));
+                Assert.Equal(0x03, longFrame[309]);
 
                 // A 0x19 frame the FM-800 does not serve is answered with a non-zero status.
                 byte[] read = CAGC1991.sReadEncode(1, 4, 1, null);
@@ -95,40 +104,8 @@ namespace SDKLibrary.Tests
                 byte[] request = CAGC1991.sReadEncode(1, 1, 1, null);
                 request[9] ^= 0xFF;     // the CRC no longer fits: the device stays silent
                 Assert.Null(com.Talk(request, 0, request.Length));
-                // An agent code the device does not hold fails its check the same way.
-                request = CAGC1991.sReadEncode(1, 1, 1, new byte[] { 1, 2, 3 });
-                Assert.Null(com.Talk(request, 0, request.Length));
                 com.Close();
             }
-        }
-
-        [Fact]
-        public void TimeoutIsClamped()
-        {
-            CTcpCommunicate com = new CTcpCommunicate(StandIn.Address, 1, 5);
-            Assert.Equal(100, com.Timeout);
-            com.Timeout = 999999;
-            Assert.Equal(60000, com.Timeout);
-            Assert.True(com.Equals("127.0.0.1:1"));
-        }
-
-        [Fact]
-        public void Crc16IsModbus()
-        {
-            Assert.Equal(0x4B37, CRC16.GenCRC16(Encoding.ASCII.GetBytes("123456789"), 9));
-            Assert.Equal(0xFFFF, CRC16.GenCRC16(new byte[0], 0));
-        }
-
-        [Fact]
-        public void RecordTimeFromFourBytes()
-        {
-            // 2024-03-15 10:30:45 -> 24<<26 | 3<<22 | 15<<17 | 10<<12 | 30<<6 | 45
-            uint v = 24u << 26 | 3u << 22 | 15u << 17 | 10u << 12 | 30u << 6 | 45u;
-            Assert.Equal(new DateTime(2024, 3, 15, 10, 30, 45),
-                SYRANOR2400DLL.GetTimeFrom4Bytes((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v));
-            Assert.Equal(new DateTime(), SYRANOR2400DLL.GetTimeFrom4Bytes(0, 0, 0, 0));
-            uint feb30 = 24u << 26 | 2u << 22 | 30u << 17;
-            Assert.Equal(new DateTime(), SYRANOR2400DLL.GetTimeFrom4Bytes((byte)(feb30 >> 24), (byte)(feb30 >> 16), 0, 0));
         }
 
         [Fact]

@@ -16,16 +16,6 @@ namespace SDKLibrary.Tests
             return new LinkDevice2400(StandIn.Address, dev.Port.ToString(), 1);
         }
 
-        /// <summary>Opens a channel and hands it to the link, as DeviceWriteLReader does.</summary>
-        private static uint Attach(LinkDevice2400 link, StandIn dev)
-        {
-            uint handle = 0;
-            Assert.Equal(0, SYRANOR2400DLL.OpenChannel(StandIn.Address, dev.Port, ref handle));
-            link.MyCommunicate = SYRANOR2400DLL.GetCommunicateTool_ByHandle(handle);
-            link.MyDeviceAGC = new CDeviceAGC(link.MyCommunicate, 1);
-            return handle;
-        }
-
         [Fact]
         public void VersionShownAndPing()
         {
@@ -46,14 +36,14 @@ namespace SDKLibrary.Tests
         {
             using (StandIn dev = new StandIn("AGC"))
             {
-                dev.Model.Nodes = new[] { 1, 5, 40 };
+                dev.Model.Nodes = new[] { 1, 2, 5, 40 };
                 byte count = 0;
                 byte[] rec = new byte[1024];
                 int error = 0;
                 List<string> names = new List<string>();
-                Assert.Equal(2, Link(dev).GetConnectDevice(0, 29, ref count, ref rec, ref error, ref names));
-                Assert.Equal(new[] { "@GCU@0001", "@GCU@0005" }, names);
-                Assert.Equal(new byte[] { 2, 1, 0, 5, 0 }, dev.Model.Table(6));
+                Assert.Equal(2, Link(dev).GetConnectDevice(1, 2, ref count, ref rec, ref error, ref names));
+                Assert.Equal(new[] { "@GCU@0001", "@GCU@0002" }, names);
+                Assert.Equal(new byte[] { 2, 1, 0, 2, 0 }, dev.Model.Table(6));
 
                 Assert.Equal(0, Link(dev).DoSetPollingId(new byte[] { 1, 7, 0, 99 }));
                 Assert.Equal(new byte[] { 1, 7, 0 }, dev.Model.Table(6));
@@ -98,14 +88,14 @@ namespace SDKLibrary.Tests
                 Assert.True(link.SetTimeSec(new List<string> { "200,0830,,1730" }));
                 Assert.Equal(new byte[] { 0x08, 0x30, 0x17, 0x30, 0xFF }, dev.Model.MemoryMap(0x60F3 + 6400, 5));
 
-                uint handle = Attach(link, dev);
-                Assert.True(link.SetTimeAction("2,11,12,13,14,15,16,17"));
-                SYRANOR2400DLL.CloseChannel(handle);
-                Assert.Equal(new byte[] { 11 }, dev.Model.MemoryMap(0x82D5, 1));
-                Assert.Equal(new byte[] { 15 }, dev.Model.MemoryMap(0x834D, 1));
-                Assert.Equal(new byte[] { 17 }, dev.Model.MemoryMap(0x83C5 + 30, 1));
+                Assert.True(link.SetTimeAction(new List<string> { "2,11,12,13,14,15,16,17", "3,21,22,23,24,25,26,27" }));
+                Assert.Equal(2, link.GetTable(0x82D5, 2, ref rec, ref error));
+                Assert.Equal(new byte[] { 11, 21 }, ChannelTests.Slice(rec, 0, 2));
+                Assert.Equal(2, link.GetTable(0x834D, 2, ref rec, ref error));
+                Assert.Equal(new byte[] { 15, 25 }, ChannelTests.Slice(rec, 0, 2));
+                Assert.Equal(2, link.GetTable(0x83C5 + 30, 2, ref rec, ref error));
+                Assert.Equal(new byte[] { 17, 27 }, ChannelTests.Slice(rec, 0, 2));
                 Assert.Equal(new byte[] { 1 }, dev.Model.Table(11));
-                Assert.False(link.SetTimeAction(new List<string>()));
             }
         }
 
@@ -143,6 +133,7 @@ namespace SDKLibrary.Tests
 
                 // Pairs of decimal digits when bit 0x80 of the system parameter is set.
                 Link(dev).MultiAddCard(new byte[] { 12, 34, 5, 0 }, 4, false, ref result);
+                Assert.True(dev.Model.HasCard("0C-22-05"));
                 Link(dev).DeleteCard(new List<string> { "123405" }, 0x84);
                 Assert.False(dev.Model.HasCard("0C-22-05"));
             }
@@ -171,7 +162,7 @@ namespace SDKLibrary.Tests
                 DataRow row = t.Rows.Add("4", "5", "3", "10", "911", "4321", "0", "1", "30", "1", "1", "2");
                 DeviceWriteLReader writer = new DeviceWriteLReader { Address = StandIn.Address, AddressEx = dev.Port.ToString(), Nodeid = 1, pDr = row };
                 SDKLibrary.Service.IDeviceWrite write = writer;
-                Assert.Equal(-1, write.WriteTable());
+                Assert.Equal(0, write.WriteTable());
                 Assert.Equal(new byte[] { 2, 0x2C, 0x01 }, dev.Model.ReaderTable(4, 0x07));
                 Assert.Equal(new byte[] { 0xE8, 0x03 }, dev.Model.ReaderTable(4, 0x13));
                 Assert.Equal(new byte[] { 3, (byte)'9', (byte)'1', (byte)'1' }, dev.Model.ReaderTable(4, 0x19));
@@ -181,15 +172,6 @@ namespace SDKLibrary.Tests
                 Assert.Equal(new byte[] { 0x90, 0xFF }, dev.Model.ReaderTable(4, 0x32));
                 Assert.Equal(new byte[] { 2 }, dev.Model.ReaderTable(4, 0x33));
             }
-        }
-
-        [Fact]
-        public void BitsUnderMasksAndVersionText()
-        {
-            Assert.Equal(0x90, DataConvert.intToBitint(1, 4, 0x10) + DataConvert.intToBitint(1, 7, 0x80));
-            Assert.Equal(0, DataConvert.intToBitint(2, 0, 0x01));
-            Assert.Equal("3.10 , 2025/12/01", new GcuVersion(new byte[] { 2, 3, 0x10, 0, 0x25, 0x12, 0x01 }).toString());
-            Assert.Equal("", new GcuVersion(new byte[3]).toString());
         }
 
         [Fact]

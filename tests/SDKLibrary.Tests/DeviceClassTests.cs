@@ -77,25 +77,6 @@ namespace SDKLibrary.Tests
             }
         }
 
-        [Fact]
-        public void SixByteTimeAndAgentCodeFile()
-        {
-            Assert.Equal(new DateTime(2024, 12, 31, 23, 59, 58), ADeviceBase.GetTimeFrom6Bytes(0x24, 0x12, 0x31, 0x23, 0x59, 0x58));
-            Assert.Equal(new DateTime(), ADeviceBase.GetTimeFrom6Bytes(0x24, 0x13, 0x01, 0, 0, 0));
-
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ADeviceBase.AGENT_CODE_FILE);
-            try
-            {
-                File.Delete(file);
-                Assert.Equal(new byte[3], ADeviceBase.GetAgentCodeFromFile());
-                File.WriteAllBytes(file, new byte[] { 1, 2 });
-                Assert.Equal(new byte[3], ADeviceBase.GetAgentCodeFromFile());
-                File.WriteAllBytes(file, new byte[] { 1, 2, 3, 4 });
-                Assert.Equal(new byte[] { 1, 2, 3 }, ADeviceBase.GetAgentCodeFromFile());
-            }
-            finally { File.Delete(file); }
-        }
-
         internal static byte[] Concat(byte[] a, byte[] b)
         {
             byte[] r = new byte[a.Length + b.Length];

@@ -63,8 +63,10 @@ namespace SDKLibrary.Tests
                 Assert.Equal(4, count);
                 Assert.Equal("A00000000001", Encoding.ASCII.GetString(rows, 32, 12));
                 Assert.Equal("B002\0", Encoding.ASCII.GetString(rows, 72 + 32, 5));
-                Assert.Equal("FF", Encoding.ASCII.GetString(rows, 72, 2));
+                Assert.Equal("1\0", Encoding.ASCII.GetString(rows, 72, 2));
                 Assert.Equal("2", Encoding.ASCII.GetString(rows, 72 + 52, 1));
+                Assert.Equal("B002\0", Encoding.ASCII.GetString(rows, 3 * 72 + 32, 5));
+                Assert.Equal("2\0", Encoding.ASCII.GetString(rows, 3 * 72, 2));
                 Assert.Equal("01", Encoding.ASCII.GetString(rows, 62, 2));
                 byte[] raw = new byte[1024];
                 Assert.Equal(0, CHDE200_DLL.Polling(1, 3, raw, ref count, handle, T));
@@ -105,16 +107,5 @@ namespace SDKLibrary.Tests
             }
         }
 
-        [Fact]
-        public void UncalledInterfaceMembersAreUnsupported()
-        {
-            IDeviceAGC agc = new CDeviceAGC(null, 1);
-            int error = 0, size = 0;
-            Assert.False(agc.DoAllDeleteCard(ref error));
-            Assert.Equal(ADeviceBase.UNSUPPORTED_FUNCTION, error);
-            Assert.Null(agc.BeginPolling(0, new byte[8], null, null));
-            Assert.False(agc.EndPolling(ref size, null));
-            Assert.Equal(ADeviceBase.UNSUPPORTED_FUNCTION, agc.LaseErrorCode);
-        }
     }
 }

@@ -51,6 +51,11 @@ namespace SDKLibrary.Tests
                 Assert.Equal(0, CHTA_DLL.GetFlashMemory(A, dev.Port, 1, 0x1000, back, ref length, T));
                 Assert.Equal(1300, length);
                 Assert.Equal(image, back);
+                // Only the given size is written: the rest of the buffer leaves the flash as it was.
+                Assert.Equal(0, CHTA_DLL.SetFlashMemory(A, dev.Port, 1, 0x1000, new byte[1024], 600, T));
+                Assert.Equal(0, CHTA_DLL.GetFlashMemory(A, dev.Port, 1, 0x1000, back, ref length, T));
+                Assert.Equal(new byte[600], ChannelTests.Slice(back, 0, 600));
+                Assert.Equal(ChannelTests.Slice(image, 600, 700), ChannelTests.Slice(back, 600, 700));
 
                 byte[] small = new byte[1000];
                 length = 1300;

@@ -38,7 +38,7 @@ namespace SDKLibrary.Tests
         public void SystemParametersAndParametersSetThenGot()
         {
             LinkDevice960 link = new LinkDevice960();
-            byte[] sys = new byte[20];
+            byte[] sys = new byte[64];
             sys[1] = 0x15; sys[16] = 7; sys[17] = 8; sys[19] = 3;
             Assert.Equal(0, link.DoSetSystemParam(true, A, P, "3", sys));
             byte[] back = new byte[20];

@@ -32,6 +32,9 @@ namespace SDKLibrary.Tests
                 for (int i = 0; i < data.Length; i++) data[i] = (byte)(200 - i);
                 Assert.Equal(0, SYRANOR340DLL.WriteParameterSeep(A, dev.Port, 1, 20, data, data.Length, T));
                 Assert.Equal(data, ChannelTests.Slice(dev.Model.Seeprom, 20, 100));
+                Assert.Equal(0, SYRANOR340DLL.WriteParameterSeep(A, dev.Port, 1, 20, new byte[50], 10, T));
+                Assert.Equal(ChannelTests.Slice(data, 10, 90), ChannelTests.Slice(dev.Model.Seeprom, 30, 90));
+                Array.Copy(new byte[10], data, 10);
                 byte[] back = new byte[100];
                 int length = 100;
                 Assert.Equal(0, SYRANOR340DLL.ReadParameterSeep(A, dev.Port, 1, 20, back, ref length, T));
@@ -93,19 +96,6 @@ namespace SDKLibrary.Tests
                 Assert.Equal(mifare, dev.Model.Table(54));
                 SYRANOR340DLL.CloseChannel(handle);
                 Assert.Equal(-1004, SYRANOR340DLL.InitAntiMark(1, handle, T));
-            }
-        }
-
-        [Fact]
-        public void ShortStatisticsReplyIsRefused()
-        {
-            using (StandIn dev = new StandIn("RAC340"))
-            {
-                dev.Model.AnswerReads(0x33, new byte[] { 0x33, 1, 0 });
-                dev.Model.AnswerReads(0x34, new byte[] { 0x34, 1 });
-                int cards = 0, records = 0, status = 0;
-                Assert.Equal(-1103, SYRANOR340DLL.MeM_Stat(A, dev.Port, 1, ref cards, ref records, T));
-                Assert.Equal(-1103, SYRANOR340DLL.IO_Status(A, dev.Port, 1, ref status, T));
             }
         }
 

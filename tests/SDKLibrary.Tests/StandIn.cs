@@ -17,7 +17,7 @@ namespace SDKLibrary.Tests
         private static readonly Random Ports = new Random();
 
         /// <summary>
-        /// Listens on a free port below 32768: the program reads ports with Convert.ToInt16.
+        /// Listens on a free port above 32767, where a port read as 16 bits would overflow.
         /// </summary>
         public StandIn(string model)
         {
@@ -27,7 +27,7 @@ namespace SDKLibrary.Tests
             {
                 try
                 {
-                    Port = _server.Start(Ports.Next(10000, 32768));
+                    Port = _server.Start(Ports.Next(32768, 65536));
                     return;
                 }
                 catch (System.Net.Sockets.SocketException)

@@ -77,6 +77,12 @@ namespace ZALRARIO.Tests
             Assert.Equal("Test window", doc.SelectSingleNode("Resource/Form/Controls/Control[@name='frmtest']/@text").Value);
             Assert.Equal("Port", doc.SelectSingleNode("Resource/Form/Controls/Control[@name='lblport']/@text").Value);
             Assert.Equal("Go", doc.SelectSingleNode("Resource/Form/Controls/Control[@name='btnGo']/@text").Value);
+
+            // Read back beside the program: the tool strip item and the label after it get their
+            // captions again, and the empty title keeps the form's own.
+            string code = "t" + Guid.NewGuid().ToString("N");
+            Assert.Contains("names: Title,Go,Port\n", Driver.Run(Environment.CurrentDirectory, "names", code));
+            File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "languages", "Resource_" + code + ".xml"));
         }
     }
 }

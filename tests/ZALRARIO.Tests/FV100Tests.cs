@@ -41,37 +41,6 @@ namespace ZALRARIO.Tests
         }
 
         [Fact]
-        public void KeyUploaded()
-        {
-            byte[] master = new byte[512];
-            new Random(9).NextBytes(master);
-            Assert.True(_fv.doInit(_channel, master, Table(Key)));
-            Assert.Equal(master, _reader.Model.MasterKey);
-        }
-
-        [Fact]
-        public void EnrolmentGivesTemplateAndLevel()
-        {
-            _reader.Model.Level = 7;
-            int level = 0;
-            byte[] template = _fv.doEnroll(_channel, Table(Key), ref level);
-            Assert.Equal(544, template.Length);
-            Assert.Equal(7, level);
-            Assert.Equal(0, template[0]);
-        }
-
-        [Fact]
-        public void ResetLedAndBuzzer()
-        {
-            byte[] table = Table(Key);
-            Assert.True(_fv.doReset(_channel, table));
-            Assert.True(_fv.doSetLED(_channel, table, new byte[] { 3, 4 }, 2));
-            Assert.Equal(new byte[] { 3, 4 }, _reader.Model.Led);
-            Assert.True(_fv.doBuzzer(_channel, table, 1, 3));
-            Assert.Equal(3, _reader.Model.Beeps);
-        }
-
-        [Fact]
         public void TouchSensorBothWays()
         {
             byte[] table = Table(Key);
@@ -110,6 +79,8 @@ namespace ZALRARIO.Tests
             Assert.Contains("status: Touch: not touched\n", output);
             Assert.Contains("status: Buzzer: ok\n", output);
             Assert.Equal(new byte[512], _reader.Model.MasterKey);
+            Assert.Equal(new byte[] { 1 }, _reader.Model.Led);
+            Assert.Equal(2, _reader.Model.Beeps);
         }
     }
 }

@@ -15,6 +15,10 @@ namespace ZalrarioDriver
     ///     prints AppLang.GetText(ID).
     /// ZalrarioDriver log TEXT
     ///     appends TEXT to the program's log (CommMsg.AppendLog) and prints the log folder.
+    /// ZalrarioDriver names CODE
+    ///     exports an untitled form with a tool strip to the program's Resource_CODE.xml
+    ///     (AppLang.setNames), titles it, changes its captions, reads them back (getNames) and
+    ///     prints "title,item,label".
     /// </summary>
     static class Program
     {
@@ -31,6 +35,23 @@ namespace ZalrarioDriver
             if (args[0] == "text")
             {
                 Console.WriteLine("text: " + AppLang.GetText(args[1]));
+                return 0;
+            }
+            if (args[0] == "names")
+            {
+                Environment.CurrentDirectory = Application.StartupPath;
+                Form names = new Form { Name = "frmNames" };
+                ToolStrip strip = new ToolStrip { Name = "tsMain" };
+                strip.Items.Add(new ToolStripButton("Go") { Name = "tsbGo" });
+                Label port = new Label { Name = "lblPort", Text = "Port" };
+                names.Controls.Add(strip);
+                names.Controls.Add(port);
+                names.Show();
+                AppLang.setNames(names, args[1]);
+                names.Text = "Title";
+                strip.Items[0].Text = port.Text = "changed";
+                AppLang.getNames(names, args[1]);
+                Console.WriteLine("names: " + names.Text + "," + strip.Items[0].Text + "," + port.Text);
                 return 0;
             }
             frmZALRARIO form = new frmZALRARIO();

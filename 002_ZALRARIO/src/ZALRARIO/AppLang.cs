@@ -180,7 +180,7 @@ namespace ZALRARIO
             {
                 // A form with no entry of its own makes this lookup throw, and the catch below
                 // then skips the whole form, so no controls are translated either.
-                form.Text = table[form.Name.ToLower()].ToString();
+                table[form.Name.ToLower()].ToString();
 
                 foreach (Control c in controls)
                 {
@@ -388,9 +388,7 @@ namespace ZALRARIO
                     text = "";
                     for (int i = 0; i < ((System.Windows.Forms.ToolStrip)c).Items.Count; i++)
                     {
-                        // Tool strip items are named <stripName>_<index> by position, so
-                        // reordering the items changes which entry matches which item.
-                        name = ((System.Windows.Forms.ToolStrip)c).Name + "_" + i.ToString();
+                        name = ((System.Windows.Forms.ToolStrip)c).Items[i].Name;
                         text = ((System.Windows.Forms.ToolStrip)c).Items[i].Text;
                         WriteContorlsToXml(name, text, writer);
 
@@ -438,7 +436,7 @@ namespace ZALRARIO
                 {
                     for (int i = 0; i < ((ToolStrip)c).Items.Count; i++)
                     {
-                        WriteContorlsToXml(((ToolStrip)c).Name + "_" + i.ToString(), ((ToolStrip)c).Items[i].Text, writer);
+                        WriteContorlsToXml(((ToolStrip)c).Items[i].Name, ((ToolStrip)c).Items[i].Text, writer);
                     }
                 }
 

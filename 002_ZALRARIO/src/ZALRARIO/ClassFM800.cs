@@ -190,9 +190,7 @@ namespace ZALRARIO
             UInt32 handle = 0;
 
             String ipAddr = _address;
-            // Convert.ToInt16 throws OverflowException for values above 32767, so such a port
-            // fails here before any connection is tried.
-            int ipPort = Convert.ToInt16(_addressExt);
+            int ipPort = Convert.ToInt32(_addressExt);
             int ipID = _nodeid;
 
             //OpenChannel

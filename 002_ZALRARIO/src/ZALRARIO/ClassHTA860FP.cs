@@ -200,7 +200,7 @@ namespace ZALRARIO
 			uint usHandle = 0; // SYRANOR2400
 
 			string addr = Convert.ToString(_address);
-			int addr_ext = Convert.ToInt16(_addressExt);
+			int addr_ext = Convert.ToInt32(_addressExt);
 			int nodeid = _nodeid;
 
 			int iReturn = -1;

@@ -149,6 +149,9 @@ namespace SDKLibrary.CommunicateTools
             }
             finally
             {
+                // OFF TALKING MARK
+                this._IsTalking     = false;
+
                 // EXIT
                 // Unlocking
                 if( bLocked )

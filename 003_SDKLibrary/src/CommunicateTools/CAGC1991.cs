@@ -312,10 +312,17 @@ namespace SDKLibrary.CommunicateTools
             dataOff = (dataOff ^ 0xFF) & 0xFF;
 
             encodeArray[5] = (byte)dataOff;
-            // Only the low byte of a long length is written here, and the data is copied from
-            // offset 7 with no extra length bytes.
-            encodeArray[6] = (byte)dataLength;
-            Array.ConstrainedCopy(inData, 0, encodeArray, 7, dataLength);
+            // Zero here marks a long frame whose real length follows at 7 and 8, low byte first,
+            // and whose data then starts at 9.
+            encodeArray[6] = (byte)(dataLength <= 0xFF ? dataLength : 0);
+            int dataStart = 7;
+            if (dataLength >= 0x100)
+            {
+                encodeArray[7] = (byte)(dataLength & 0xFF);
+                encodeArray[8] = (byte)((dataLength & 0xFF00) >> 8);
+                dataStart = 9;
+            }
+            Array.ConstrainedCopy(inData, 0, encodeArray, dataStart, dataLength);
             encodeArray[arrayLength - 3] = CAGC1991.COMMAND_ETX;
             // Here the CRC covers everything up to the end byte and is stored low byte first in
             // the last two bytes.

@@ -215,8 +215,7 @@ namespace SDKLibrary.CommunicateTools
                             char chByte = Convert.ToChar(byBuffer[iBufferIndex + iTempSize]);
 
                             // A 0xff byte marks the end of a card ID shorter than 12 characters.
-                            // The scan stops there, and the trailing byte is read at that
-                            // position.
+                            // The scan stops there; the padding runs to the end of the field.
                             if (0xff == (int)byBuffer[iBufferIndex + iTempSize])
                             {
                                 // 因為 DLL 傳回來的字串不足12個字元時，後面剩下的字元都會被塞滿 0xff。
@@ -229,9 +228,9 @@ namespace SDKLibrary.CommunicateTools
                                 strCardID += chByte;
                             }
                         }
-                        // iTempSize is the number of characters consumed, or the 0xff position, so
-                        // the index lands on the trailing byte.
-                        iBufferIndex += iTempSize;
+                        // The index moves past the whole field, padding included, so it lands on
+                        // the trailing byte.
+                        iBufferIndex += iMaxCardDataLength;
                         // For non-zero methods, this trailing byte is what goes into the
                         // card-number field of the output, not the ASCII card ID.
                         iCardID_8bytes = ((int)byBuffer[iBufferIndex] & 0x000000ff);

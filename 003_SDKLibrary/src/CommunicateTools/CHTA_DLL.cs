@@ -338,9 +338,8 @@ namespace SDKLibrary.CommunicateTools
             {
                 return -4004;
             }
-            // inBufSize is raised to the buffer length but never lowered. A larger inBufSize makes
-            // the Array.Copy below read past the end of inBuffer and throw.
-            inBufSize = (inBufSize < inBuffer.Length) ? inBuffer.Length : inBufSize;
+            // inBufSize is capped at the buffer length.
+            inBufSize = (inBufSize > inBuffer.Length) ? inBuffer.Length : inBufSize;
             CDeviceHTA obj = GetDeviceObjectByHandle(inHandle, inNodeID, inTimeout);
             if (obj == null)
             {

@@ -626,9 +626,8 @@ namespace SDKLibrary.CommunicateTools
                 return -4004;
             }
 
-            // inBufSize is raised to the array length and never lowered, so the whole buffer is
-            // always written even if a smaller size is passed.
-            inBufSize = (inBufSize < inBuffer.Length) ? inBuffer.Length : inBufSize;
+            // inBufSize is capped at the array length.
+            inBufSize = (inBufSize > inBuffer.Length) ? inBuffer.Length : inBufSize;
 
             CDeviceRAC340 tRAC340 = GetDeviceObjectByHandle(inHandle, inNodeID, inTimeout);
 
