@@ -191,6 +191,13 @@ namespace DeviceStandIn
             return new[] { byte.Parse(m.Groups[1].Value), Convert.ToByte(m.Groups[2].Value, 16), Convert.ToByte(m.Groups[4].Value, 16),
                            Convert.ToByte(m.Groups[5].Value, 16), Convert.ToByte(m.Groups[6].Value, 16) };
         }
+
+        /// <summary>A version table: table, major, minor, 0, yy, MM, dd, model name (9 bytes).</summary>
+        private byte[] VersionReply(byte table, string model)
+        {
+            byte[] v = VersionBytes();
+            return Concat(new byte[] { table, v[0], v[1], 0, v[2], v[3], v[4] }, Fixed(model, 9));
+        }
         #endregion
     }
 }

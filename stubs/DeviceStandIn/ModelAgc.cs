@@ -35,9 +35,7 @@ namespace DeviceStandIn
                 switch (table)
                 {
                     case 1: return Clock(command, payload);
-                    case 2:     // table, major, minor, 0, yy, MM, dd, model name
-                        byte[] v = VersionBytes();
-                        return Concat(new byte[] { 2, v[0], v[1], 0, v[2], v[3], v[4] }, Fixed(Name == "HDE200" ? "HDE-200" : "GCU-2400", 9));
+                    case 2: return VersionReply(2, Name == "HDE200" ? "HDE-200" : "GCU-2400");
                     case 3: return Stored(3) ?? new byte[] { 0x06, 0, 0, 0, 0, 0, 0, 0 };     // cards of 6 ASCII bytes
                     default: return null;
                 }

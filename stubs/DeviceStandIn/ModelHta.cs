@@ -24,9 +24,7 @@ namespace DeviceStandIn
                 switch (table)
                 {
                     case 1: return Clock(command, payload);
-                    case 3:     // table, major, minor, 0, yy, MM, dd, model name
-                        byte[] v = VersionBytes();
-                        return Concat(new byte[] { 3, v[0], v[1], 0, v[2], v[3], v[4] }, Fixed("HTA-860PE", 9));
+                    case 3: return VersionReply(3, "HTA-860PE");
                     case 11: return Slice(_backup, _backupPoint, _backupLength);
                     case 13: return Stored(13) ?? new byte[32];
                     default: return null;
