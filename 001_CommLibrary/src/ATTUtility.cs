@@ -385,12 +385,13 @@ namespace CommLibrary
             if (!excelFileName.ToLower().EndsWith(".xls"))
                 excelFileName += ".xls";
             string strConn;
+            System.Data.OleDb.OleDbConnection conn = null;
             try
             {
                 // The Jet 4.0 OLE DB provider used here is available only to 32-bit processes.
                 strConn = "Provider=Microsoft.Jet.OLEDB.4.0;" +
                  "Data Source=" + excelFileName + ";Extended Properties=Excel 8.0;";
-                System.Data.OleDb.OleDbConnection conn = new System.Data.OleDb.OleDbConnection(strConn);
+                conn = new System.Data.OleDb.OleDbConnection(strConn);
                 conn.Open();
                 System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
                 System.Data.OleDb.OleDbDataAdapter da = new System.Data.OleDb.OleDbDataAdapter();
@@ -437,6 +438,10 @@ namespace CommLibrary
             {
                 ErrorMsg = ex.Message;
                 return false;
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
         }  
     }

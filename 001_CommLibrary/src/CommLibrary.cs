@@ -325,9 +325,8 @@ namespace CommLibrary
         }
         catch (Exception)
         {
-            // A value that cannot be parsed returns -1, which callers cannot tell apart from a
-            // real gap of one day earlier.
-            return -1;
+            // A value that cannot be parsed returns NaN.
+            return Double.NaN;
         }
             }
 
@@ -386,47 +385,51 @@ namespace CommLibrary
 
             // Writes into the specified file
             StreamWriter sw = new StreamWriter(fs, Encoding.Unicode);
-
-            //Produce Header
-            string data = "";
-            for (int w = 0; w < dgv.Columns.Count; w++)
+            try
             {
-                if (dgv.Columns[w].Visible)
+                //Produce Header
+                string data = "";
+                for (int w = 0; w < dgv.Columns.Count; w++)
                 {
-                    data = data + dgv.Columns[w].HeaderText.ToString() + Convert.ToChar(9);
-                }
-            }
-
-            // Every line, the header included, ends with a tab after its last field, so a
-            // spreadsheet may see one empty column past the data.
-            sw.WriteLine(data);
-
-            //Produce Body
-            data = "";
-            // This includes the new-row placeholder when the grid allows adding rows, which comes
-            // out as a line of empty fields.
-            for (int i = 0; i < dgv.Rows.Count; i++)
-            {
-                for (int j = 0; j < dgv.Columns.Count; j++)
-                {
-                    if (dgv.Columns[j].Visible)
+                    if (dgv.Columns[w].Visible)
                     {
-                        // Convert.ToString turns a null cell value into an empty string, so empty
-                        // cells keep their column position instead of failing.
-                        data = data + Convert.ToString(dgv.Rows[i].Cells[j].Value) + Convert.ToChar(9);
+                        data = data + dgv.Columns[w].HeaderText.ToString() + Convert.ToChar(9);
                     }
                 }
 
+                // Every line, the header included, ends with a tab after its last field, so a
+                // spreadsheet may see one empty column past the data.
                 sw.WriteLine(data);
-                // The buffer is reset after each row so every line holds exactly one grid row.
+
+                //Produce Body
                 data = "";
+                // The new-row placeholder of a grid that allows adding rows is left out.
+                for (int i = 0; i < dgv.Rows.Count; i++)
+                {
+                    if (dgv.Rows[i].IsNewRow) continue;
+                    for (int j = 0; j < dgv.Columns.Count; j++)
+                    {
+                        if (dgv.Columns[j].Visible)
+                        {
+                            // Convert.ToString turns a null cell value into an empty string, so empty
+                            // cells keep their column position instead of failing.
+                            data = data + Convert.ToString(dgv.Rows[i].Cells[j].Value) + Convert.ToChar(9);
+                        }
+                    }
+
+                    sw.WriteLine(data);
+                    // The buffer is reset after each row so every line holds exactly one grid row.
+                    data = "";
+                }
             }
+            finally
+            {
+                //Close StreamWriter
+                sw.Close();
 
-            //Close StreamWriter
-            sw.Close();
-
-            //Close FileStream
-            fs.Close();
+                //Close FileStream
+                fs.Close();
+            }
         }
     }
 }

@@ -492,7 +492,7 @@ namespace CommLibrary
         /// </summary>
         public static bool validatePostCode(string P_str_postcode)
         {
-            return Regex.IsMatch(P_str_postcode, @"\d{6}");
+            return Regex.IsMatch(P_str_postcode, @"^\d{6}$");
         }
         /// <summary>
         /// 判斷一個字串是否為合法的Email地址

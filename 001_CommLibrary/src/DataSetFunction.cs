@@ -97,13 +97,14 @@ namespace CommLibrary
 			{
 				excelFileName += ".xls";
 			}
+			OleDbConnection cn = null;
 			try
 			{
 				// The Jet 4.0 provider runs only in a 32-bit process. Each DataTable becomes a
 				// sheet named after its TableName, and CREATE TABLE fails with OleDbException if
 				// that sheet already exists.
 				string strCon = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+excelFileName+";Extended Properties=Excel 8.0;";
-				OleDbConnection cn = new OleDbConnection(strCon);
+				cn = new OleDbConnection(strCon);
 				cn.Open();
 				OleDbCommand cmd = new OleDbCommand();
 				OleDbDataAdapter ad = new OleDbDataAdapter();
@@ -153,6 +154,10 @@ namespace CommLibrary
 				ErrorMsg = ex.Message;
 				return false;
 			}
+			finally
+			{
+				if (cn != null) cn.Close();
+			}
 		}
 		#endregion
 
@@ -168,10 +173,11 @@ namespace CommLibrary
 			{
 				excelFileName += ".xls";
 			}
+			OleDbConnection cn = null;
 			try
 			{
 				string strCon = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + excelFileName + ";Extended Properties=Excel 8.0;";
-				OleDbConnection cn = new OleDbConnection(strCon);
+				cn = new OleDbConnection(strCon);
 				cn.Open();
 				OleDbCommand cmd = new OleDbCommand();
 				OleDbDataAdapter ad = new OleDbDataAdapter();
@@ -209,6 +215,7 @@ namespace CommLibrary
                 //對錶格進行添加數據=╮(╯_╰)╭
                 foreach (DataGridViewRow dr in source.Rows)
                 {
+                    if (dr.IsNewRow) continue;
                     sqlvaules = "";
                     cmd.Parameters.Clear();
                     for (int i = 0; i < tableColumnCount; i++)
@@ -234,6 +241,10 @@ namespace CommLibrary
 				ErrorMsg = ex.Message;
 				return false;
 			}
+			finally
+			{
+				if (cn != null) cn.Close();
+			}
 		}
         #endregion
 
@@ -251,7 +262,7 @@ namespace CommLibrary
                 source.WriteXml(txtFileName);
                 return true;
             }
-            catch (OleDbException ex)
+            catch (IOException ex)
             {
                 ErrorMsg = ex.Message;
                 return false;

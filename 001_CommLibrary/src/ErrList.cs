@@ -13,7 +13,7 @@ namespace CommLibrary
         {
             string filepath = System.AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
             filepath += @"PollingData.txt";
-            FileStream fs = System.IO.File.Open(@filepath, FileMode.Create, FileAccess.ReadWrite);
+            FileStream fs = System.IO.File.Open(@filepath, FileMode.Append, FileAccess.Write);
             BinaryWriter w = new BinaryWriter(fs);
             w.Write(databuffer);
             w.Close();

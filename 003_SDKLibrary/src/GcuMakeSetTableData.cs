@@ -65,7 +65,7 @@ namespace SDKLibrary
 		///     </para>
 		/// </param>
 		/// <returns>
-		/// 最後一次寫入是否成功
+		/// 每次寫入是否都成功
 		/// </returns>
 
         public bool SetTableHde200(int MemPos, int WriteLen, byte[] AData, ref int ErrorCode)
@@ -89,9 +89,13 @@ namespace SDKLibrary
                 Array.ConstrainedCopy(AData, j * slice, ASet, 0, slice);
                
                 AErrorCode = CHDE200_DLL.SetTable(_noid, start_pos, ASet, ASet.Length, _handle, 3000);
-                // ret and ErrorCode reflect only the last piece. Earlier failures are overwritten,
-                // and the loop keeps going after a failure.
+                // The first failed piece stops the write, with its error code.
                 ret = (AErrorCode==0)?true:false;
+                if (!ret)
+                {
+                    ErrorCode = AErrorCode;
+                    return ret;
+                }
 
                 start_pos += slice;
             }
@@ -125,9 +129,14 @@ namespace SDKLibrary
                 Array.ConstrainedCopy(AData, j * slice, ASet, 0, slice);
 
                 AErrorCode = CHDE200_DLL.SetTable(_noid, start_pos, ASet, ASet.Length, _handle, 3000);
-                // Same chunking as SetTableHde200, sent through the same CHDE200_DLL.SetTable; only
-                // the last piece's result is reported.
+                // Same chunking as SetTableHde200, sent through the same CHDE200_DLL.SetTable; the
+                // first failed piece stops the write.
                 ret = (AErrorCode == 0) ? true : false;
+                if (!ret)
+                {
+                    ErrorCode = AErrorCode;
+                    return ret;
+                }
 
                 start_pos += slice;
             }
@@ -161,9 +170,9 @@ namespace SDKLibrary
 					// A length of 0x0200 little-endian means 512 bytes for each full piece.
 					ASet[3]=0x02;
 					Array.ConstrainedCopy(AData,j*512,ASet,4,512); // 每次複製 512 bytes，起點依 j 遞移
-                    // Each write overwrites ErrorCode and ret, so only the last piece's outcome
-                    // survives.
+                    // The first failed piece stops the write, leaving its error code.
                     ret = _MyDeviceAGC.DoSetTable(ASet, ref ErrorCode);
+                    if (!ret) return ret;
 					start_pos += 512;
 				}
 

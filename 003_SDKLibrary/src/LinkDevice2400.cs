@@ -420,6 +420,16 @@ namespace SDKLibrary
             int value = 0;
             bool rt = false;
 
+            // Without an open channel this entry opens one of its own and closes it at the end.
+            uint ProdId = 0;
+            bool ownChannel = _MyCommunicate == null || !_MyCommunicate.IsConnected;
+            if (ownChannel)
+            {
+                SYRANOR2400DLL.OpenChannel(_address, Convert.ToInt32(_addressExt), ref ProdId);
+                _MyCommunicate = SYRANOR2400DLL.GetCommunicateTool_ByHandle(ProdId);
+                _MyDeviceAGC = new CDeviceAGC(_MyCommunicate, _nodeid, null);
+            }
+
             strArray = inData.Split(',');
 
             // The entry number should stay below 30 so it does not run into the next table.
@@ -427,8 +437,6 @@ namespace SDKLibrary
             TableAddr += iCnt;
 
             WriteData[0] = Convert.ToByte(strArray[1]);
-            // These writes run on whatever channel is already in MyDeviceAGC; this method does not
-            // open one.
             rt = SetTable(TableAddr, lenW, WriteData, ref value);
 
             TableAddr += 30;
@@ -459,6 +467,7 @@ namespace SDKLibrary
             //通知受控器读取时间段表
             _MyDeviceAGC.DoSetAntiActivate(1, ref value);
 
+            if (ownChannel) SYRANOR2400DLL.CloseChannel(ProdId);
             return rt;
         }
                
@@ -865,10 +874,10 @@ namespace SDKLibrary
 
             SYRANOR2400DLL.CloseChannel(ProdId);
 
-            // A positive result from DeviceWriteTable returns the command result; otherwise its
-            // own result is returned.
-            if (Ret > 0)
-                return iCmdResult;
+            // 0 from DeviceWriteTable means the reader took the card data, which returns 1;
+            // otherwise its error code is returned.
+            if (Ret == 0)
+                return 1;
             else
                 return Ret;
         }

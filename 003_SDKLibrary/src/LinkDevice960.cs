@@ -650,8 +650,8 @@ namespace SDKLibrary
                 ret = 0;
                 ret = THDACS.hacGetSysParaData(int.Parse(nodeid), wReadData, ref recvLength, ComHandle, timeout);
                 int read = 0;
-                // Anything other than a full 20-byte reply stops the write. The read status is
-                // returned without sending anything to the device.
+                // Anything other than a full 20-byte reply stops the write without sending anything
+                // to the device: the read status is returned, or -1 when the read itself succeeded.
                 if (recvLength == 20)
                 {
                     // The low nibble of byte 1 is kept from the device, and only bit 0x10 is taken
@@ -667,7 +667,7 @@ namespace SDKLibrary
                 else
                 {
                     CloseChannel(ComHandle);
-                    return ret;//不对返回原值
+                    return ret != 0 ? ret : -1;//不对返回原值
                 }
                 ret = THDACS.hacSetSysParaData(int.Parse(nodeid), wReadData, wLength, ComHandle, timeout);
                 if (ret != 0)

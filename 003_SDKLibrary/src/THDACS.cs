@@ -89,11 +89,11 @@ namespace SDKLibrary
         [DllImport("HDACS.dll", CallingConvention = CallingConvention.StdCall)]
         public static extern int hacSetMifare(int iNodeID, int iKeyType, int iBlock, int iStartDigit, int iDigitLength, int iCompact, byte[] cKeyValue, uint hComm, int iTimeout);
         /// <summary>
-        /// cReceiveData is passed by ref as an array, which marshals differently from the plain
-        /// byte[] output buffers used elsewhere in this class.
+        /// cReceiveData is filled by the device's reply, like the other byte[] output buffers in
+        /// this class.
         /// </summary>
         [DllImport("HDACS.dll", CallingConvention = CallingConvention.StdCall)]
-        public static extern int hacHWRWCommand(int iNodeID, int iIndex, byte[] cSendData, int iSendDataLen, ref byte[] cReceiveData, ref int iReceiveLen, uint hComm, int iTimeout);
+        public static extern int hacHWRWCommand(int iNodeID, int iIndex, byte[] cSendData, int iSendDataLen, byte[] cReceiveData, ref int iReceiveLen, uint hComm, int iTimeout);
         [DllImport("HDACS.dll", CallingConvention = CallingConvention.StdCall)]
         public static extern int hacInitial(int iNodeID, int iDeviceType, int iClearFlag, uint hComm, int iTimeout);
         /// <summary>

@@ -13,6 +13,8 @@ namespace DeviceStandIn
         public string Version = "1.05 2024/03/15";     // "major.minor yyyy/MM/dd"
         public int[] Nodes = { 1 };
         public byte[] AgentCode = new byte[3];
+        /// <summary>Bytes sent ahead of every framed reply, as noise on the line.</summary>
+        public byte[] Noise = new byte[0];
 
         private TimeSpan _clockOffset = TimeSpan.Zero;
         private readonly Dictionary<int, byte[]> _tables = new Dictionary<int, byte[]>();
@@ -47,7 +49,7 @@ namespace DeviceStandIn
                 catch (BadDataException) { data = null; status = STATUS_BAD_DATA; }
             }
             if (data == null || data.Length == 0) data = new[] { table };
-            return Frames.Reply(req, status, data);
+            return Concat(Noise, Frames.Reply(req, status, data));
         }
 
         private byte[] Serve(int family, byte command, byte table, byte[] payload)

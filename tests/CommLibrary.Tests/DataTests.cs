@@ -45,6 +45,9 @@ namespace CommLibrary.Tests
             DataSet back = new DataSet();
             back.ReadXml(xml);
             Assert.Equal("Cid", back.Tables[0].Rows[2]["Name"]);
+            error = null;
+            Assert.False(new DataSetFunction().SaveToXmlEx(People(), Path.Combine(TempFile(""), "x.xml"), ref error));
+            Assert.NotNull(error);
 
             Assert.False(new DataSetFunction().SaveToTextEx(new DataSet(), file, ",", "", true, ref error));
         }

@@ -33,7 +33,7 @@ namespace CommLibrary.Tests
             Assert.Equal(5, dtf.calcWeekday("2024/01/05"));
             Assert.Equal(7, att.calcWeekday("2024/01/07"));
             Assert.Equal(-3.0, dtf.calc2DayDiff("2024/01/01", "2024/01/04"));
-            Assert.Equal(-1.0, dtf.calc2DayDiff("bad", "2024/01/04"));
+            Assert.Equal(double.NaN, dtf.calc2DayDiff("bad", "2024/01/04"));
         }
 
         [Fact]

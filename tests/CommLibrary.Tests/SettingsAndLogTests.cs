@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace CommLibrary.Tests
@@ -40,7 +41,8 @@ namespace CommLibrary.Tests
 
             ErrList.AddErr(new byte[] { 0x19, 1, 2, 3, 0x91 });
             ErrList.AddErr(new byte[] { 0xAA, 0xBB });
-            Assert.Equal(new byte[] { 0xAA, 0xBB }, File.ReadAllBytes(AppBase + "PollingData.txt"));
+            byte[] log = File.ReadAllBytes(AppBase + "PollingData.txt");
+            Assert.Equal(new byte[] { 0x19, 1, 2, 3, 0x91, 0xAA, 0xBB }, log.Skip(log.Length - 7));
         }
     }
 }

@@ -89,6 +89,14 @@ namespace SDKLibrary.Tests
                 reply = com.EndTalk(com.BeginTalk(read, 0, read.Length, null, null));
                 Assert.Equal(0x91, reply[0]);
                 Assert.NotEqual(0, reply[7]);
+
+                // Async talks wait for synchronous ones on the same channel, and each gets its reply.
+                System.Threading.Tasks.Task sync = System.Threading.Tasks.Task.Run(() =>
+                {
+                    for (int i = 0; i < 20; i++) Assert.Equal(0x4B, com.Talk(capture, 0, capture.Length)[5]);
+                });
+                for (int i = 0; i < 20; i++) Assert.Equal(0x4A, com.EndTalk(com.BeginTalk(write, 0, write.Length, null, null))[5]);
+                sync.Wait();
                 com.Close();
                 Assert.Null(com.Talk(read, 0, read.Length));
             }

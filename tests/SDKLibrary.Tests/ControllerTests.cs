@@ -96,6 +96,10 @@ namespace SDKLibrary.Tests
                 Assert.Equal(2, link.GetTable(0x83C5 + 30, 2, ref rec, ref error));
                 Assert.Equal(new byte[] { 17, 27 }, ChannelTests.Slice(rec, 0, 2));
                 Assert.Equal(new byte[] { 1 }, dev.Model.Table(11));
+                // One entry on a new object opens a channel of its own.
+                Assert.True(Link(dev).SetTimeAction("4,31,32,33,34,35,36,37"));
+                Assert.Equal(2, link.GetTable(0x82D7, 2, ref rec, ref error));
+                Assert.Equal(31, rec[0]);
             }
         }
 
@@ -145,7 +149,7 @@ namespace SDKLibrary.Tests
             using (StandIn dev = new StandIn("AGC"))
             {
                 byte[] data = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 };
-                Assert.Equal(0, Link(dev).DoSetMifareCardData(data, 3));
+                Assert.Equal(1, Link(dev).DoSetMifareCardData(data, 3));
                 Assert.Equal(ChannelTests.Slice(data, 0, 10), dev.Model.ReaderTable(3, 0x36));
             }
         }
@@ -171,6 +175,9 @@ namespace SDKLibrary.Tests
                 Assert.Equal(new byte[] { 30 }, dev.Model.ReaderTable(4, 0x29));
                 Assert.Equal(new byte[] { 0x90, 0xFF }, dev.Model.ReaderTable(4, 0x32));
                 Assert.Equal(new byte[] { 2 }, dev.Model.ReaderTable(4, 0x33));
+                // A controller that cannot be reached: the open's error code, nothing written.
+                writer.AddressEx = "1";
+                Assert.Equal(19, write.WriteTable());
             }
         }
 
@@ -196,6 +203,11 @@ namespace SDKLibrary.Tests
                 Assert.Equal(block, dev.Model.MemoryMap(0x2000, 1300));
                 Assert.False(new GcuMakeSetTableData(handle, 1).SetTableHde200(0, 0, block, ref error));
                 Assert.Equal(-1, error);
+                // A first piece past the end of memory fails the whole write, though the later
+                // pieces (their offsets wrap to 16 bits) would be taken.
+                Assert.False(new GcuMakeSetTableData(handle, 1).SetTableHde200(0xFF00, block.Length, block, ref error));
+                Assert.NotEqual(0, error);
+                Assert.False(new GcuMakeSetTableData(agc).SetTable(0xFF00, block.Length, block, ref error));
                 SYRANOR2400DLL.CloseChannel(handle);
                 Assert.False(new GcuMakeSetTableData(handle, 1).SetTableHde200(0, 10, block, ref error));
                 Assert.Equal(-1004, error);

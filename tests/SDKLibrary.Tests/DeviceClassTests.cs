@@ -72,6 +72,11 @@ namespace SDKLibrary.Tests
                 Assert.Equal((byte)'E', frame[12]);
                 Assert.False(fm.DoGetFinger_Data(new byte[100], ref size, ref error));
                 Assert.Equal(ADeviceBase.ERROR_BUFFER_MISMATCH, error);
+                // Stray bytes on the line ahead of the reply.
+                dev.Model.Noise = new byte[] { 0x00, 0x55 };
+                Assert.True(fm.DoGetFinger_Data(frame, ref size, ref error));
+                Assert.Equal(11 + 385 + 3, size);
+                Assert.Equal((byte)'E', frame[12]);
                 com.Close();
             }
         }

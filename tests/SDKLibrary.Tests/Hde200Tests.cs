@@ -71,6 +71,10 @@ namespace SDKLibrary.Tests
                 byte[] raw = new byte[1024];
                 Assert.Equal(0, CHDE200_DLL.Polling(1, 3, raw, ref count, handle, T));
                 Assert.Equal(1, count);
+                // Record numbers of 255 and more are decimal too.
+                for (int i = 0; i < 251; i++) dev.Model.AddEvent("C", true);
+                Assert.Equal(0, CHDE200_DLL.PollingEx(1, 254, rows, ref count, handle, T));
+                Assert.Equal("255\0", Encoding.ASCII.GetString(rows, 52, 4));
                 Assert.Equal(0, CHDE200_DLL.Init(1, 1, handle, T));
                 CHDE200_DLL.CloseChannel(handle);
             }

@@ -155,6 +155,8 @@ namespace SDKLibrary.Tests
                 byte[] raw = new byte[256];
                 Assert.Equal(0, CHTA_DLL.Polling(1, 1, raw, ref count, handle, T));
                 Assert.Equal(1, count);
+                Assert.Equal(0, CHTA_DLL.Polling(1, 0, null, ref count, handle, T));
+                Assert.Equal(2, count);
                 Assert.Equal(0, CHTA_DLL.Init(1, 0, handle, T));
                 Assert.Equal(0, CHTA_DLL.PollingEx(1, 0, rows, ref count, handle, T));
                 Assert.Equal(0, count);

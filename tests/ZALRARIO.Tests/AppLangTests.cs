@@ -78,8 +78,9 @@ namespace ZALRARIO.Tests
             Assert.Equal("Port", doc.SelectSingleNode("Resource/Form/Controls/Control[@name='lblport']/@text").Value);
             Assert.Equal("Go", doc.SelectSingleNode("Resource/Form/Controls/Control[@name='btnGo']/@text").Value);
 
-            // Read back beside the program: the tool strip item and the label after it get their
-            // captions again, and the empty title keeps the form's own.
+            // Read back beside the program before the window is shown: the tool strip item and the
+            // label after the grid and tabs without entries get their captions again, and the empty
+            // title keeps the form's own.
             string code = "t" + Guid.NewGuid().ToString("N");
             Assert.Contains("names: Title,Go,Port\n", Driver.Run(Environment.CurrentDirectory, "names", code));
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "languages", "Resource_" + code + ".xml"));

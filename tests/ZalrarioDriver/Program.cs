@@ -16,9 +16,10 @@ namespace ZalrarioDriver
     /// ZalrarioDriver log TEXT
     ///     appends TEXT to the program's log (CommMsg.AppendLog) and prints the log folder.
     /// ZalrarioDriver names CODE
-    ///     exports an untitled form with a tool strip to the program's Resource_CODE.xml
-    ///     (AppLang.setNames), titles it, changes its captions, reads them back (getNames) and
-    ///     prints "title,item,label".
+    ///     exports an untitled form with a tool strip and two unnamed labels to the program's
+    ///     Resource_CODE.xml (AppLang.setNames), titles it, changes its captions, adds a grid
+    ///     column and a tab page with no entry, reads the captions back before the form is shown
+    ///     (getNames) and prints "title,item,label".
     /// </summary>
     static class Program
     {
@@ -43,11 +44,18 @@ namespace ZalrarioDriver
                 Form names = new Form { Name = "frmNames" };
                 ToolStrip strip = new ToolStrip { Name = "tsMain" };
                 strip.Items.Add(new ToolStripButton("Go") { Name = "tsbGo" });
+                DataGridView grid = new DataGridView { Name = "dgvNames" };
+                TabControl tabs = new TabControl { Name = "tabNames" };
                 Label port = new Label { Name = "lblPort", Text = "Port" };
                 names.Controls.Add(strip);
+                names.Controls.Add(grid);
+                names.Controls.Add(tabs);
+                names.Controls.Add(new Label());
+                names.Controls.Add(new Label());
                 names.Controls.Add(port);
-                names.Show();
                 AppLang.setNames(names, args[1]);
+                grid.Columns.Add("colNew", "New");
+                tabs.TabPages.Add(new TabPage { Name = "tpNew" });
                 names.Text = "Title";
                 strip.Items[0].Text = port.Text = "changed";
                 AppLang.getNames(names, args[1]);

@@ -154,7 +154,8 @@ namespace ZALRARIO
                     {
                         // Keys are stored lower-cased so that lookups made with a control's
                         // lower-cased Name match regardless of the case used in the file.
-                        names.Add(nodeName.InnerText.ToLower(), nodeText.InnerText);
+                        // A name given twice keeps its last entry.
+                        names[nodeName.InnerText.ToLower()] = nodeText.InnerText;
                     }
 
                 }
@@ -198,14 +199,14 @@ namespace ZALRARIO
                         foreach (ToolStripItem item in ((ToolStrip)c).Items)
                         {
                             // Hidden toolbar items are skipped here, while GetSubControls still
-                            // translates them.
-                            if (item.Visible)
+                            // translates them. Available is the item's own setting, which holds
+                            // before the form is shown, unlike Visible.
+                            if (item.Available && table.Contains(item.Name.ToLower()))
                             {
                                 if (item is ToolStripButton)
                                 {
-                                    // An empty text in the file keeps the designer caption; a
-                                    // missing key throws and ends the loop over the form's
-                                    // controls.
+                                    // An empty text in the file keeps the designer caption, and
+                                    // an item without an entry keeps its own.
                                     item.Text = table[item.Name.ToLower()].ToString().Length > 0 ? (string)table[item.Name.ToLower()] : item.Text;
                                 }
                                 if (item is ToolStripLabel)
@@ -223,7 +224,9 @@ namespace ZALRARIO
                             for (int i = 0; i < ((System.Windows.Forms.DataGridView)c).ColumnCount; i++)
                             {
                                 str = ((System.Windows.Forms.DataGridView)c).Columns[i].Name;
-                                ((System.Windows.Forms.DataGridView)c).Columns[i].HeaderText = table[str.ToLower()].ToString().Length > 0 ? (string)table[str.ToLower()] : ((System.Windows.Forms.DataGridView)c).Columns[i].HeaderText;
+                                // A column without an entry keeps its header.
+                                if (table.Contains(str.ToLower()))
+                                    ((System.Windows.Forms.DataGridView)c).Columns[i].HeaderText = table[str.ToLower()].ToString().Length > 0 ? (string)table[str.ToLower()] : ((System.Windows.Forms.DataGridView)c).Columns[i].HeaderText;
                             }
                         }
                     }
@@ -260,9 +263,9 @@ namespace ZALRARIO
                 Console.WriteLine(c.GetType().ToString() + "-" + c.Name);
                 if (c.GetType() == typeof(TabPage))
                 {
-                    // A tab page without an entry throws here, and nothing in this method catches
-                    // it, so the exception reaches the caller's handler.
-                    c.Text = table[c.Name.ToLower()].ToString().Length > 0 ? (string)table[c.Name.ToLower()] : c.Text;
+                    // A tab page without an entry keeps its caption, and its controls are still
+                    // translated.
+                    if (table.Contains(c.Name.ToLower())) c.Text = table[c.Name.ToLower()].ToString().Length > 0 ? (string)table[c.Name.ToLower()] : c.Text;
                     GetSubControls(c.Controls, table);
                 }
 

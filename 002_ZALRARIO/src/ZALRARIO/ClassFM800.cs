@@ -326,22 +326,35 @@ namespace ZALRARIO
                 // working directory, overwriting earlier runs.
                 namepath = Convert.ToString(i) + "_" + filename;
 
-                // FileMode.CreateNew throws IOException if the file exists, so any earlier file is
-                // removed first.
-                if (File.Exists(namepath))
-                    File.Delete(namepath);
+                FileStream myIniFile = null;
+                BinaryWriter bwSave = null;
+                try
+                {
+                    // FileMode.CreateNew throws IOException if the file exists, so any earlier file is
+                    // removed first.
+                    if (File.Exists(namepath))
+                        File.Delete(namepath);
 
-                FileStream myIniFile = new FileStream(namepath, FileMode.CreateNew);
-                BinaryWriter bwSave = new BinaryWriter(myIniFile);
+                    myIniFile = new FileStream(namepath, FileMode.CreateNew);
+                    bwSave = new BinaryWriter(myIniFile);
 
-                // This copies MAX_TEMPLATE_SIZE bytes starting at offset 12, so the end is 12 +
-                // 384 = 396. That fits inside the 512-byte buffer, and the file always holds
-                // exactly 384 bytes.
-                bwSave.Write(strHEXData, 12, MAX_TEMPLATE_SIZE);
-                // BinaryWriter.Close also closes the underlying FileStream, so the following Close
-                // has nothing left to release.
-                bwSave.Close();
-                myIniFile.Close();
+                    // This copies MAX_TEMPLATE_SIZE bytes starting at offset 12, so the end is 12 +
+                    // 384 = 396. That fits inside the 512-byte buffer, and the file always holds
+                    // exactly 384 bytes.
+                    bwSave.Write(strHEXData, 12, MAX_TEMPLATE_SIZE);
+                    // BinaryWriter.Close also closes the underlying FileStream, so the following Close
+                    // has nothing left to release.
+                    bwSave.Close();
+                    myIniFile.Close();
+                }
+                catch (Exception)
+                {
+                    // A template that cannot be saved closes the file and the channel, as every
+                    // other failure does.
+                    if (myIniFile != null) myIniFile.Close();
+                    flg = SYRANOR2400DLL.CloseChannel(handle);
+                    throw;
+                }
 
                 myIniFile = null;
                 bwSave = null;
@@ -500,17 +513,30 @@ namespace ZALRARIO
 
                 namepath = Convert.ToString(i) + "_" + filename;
 
-                if (File.Exists(namepath))
-                    File.Delete(namepath);
+                FileStream myIniFile = null;
+                BinaryWriter bwSave = null;
+                try
+                {
+                    if (File.Exists(namepath))
+                        File.Delete(namepath);
 
-                FileStream myIniFile = new FileStream(namepath, FileMode.CreateNew);
-                BinaryWriter bwSave = new BinaryWriter(myIniFile);
+                    myIniFile = new FileStream(namepath, FileMode.CreateNew);
+                    bwSave = new BinaryWriter(myIniFile);
 
-                // The template is saved from offset 12 with the same 384-byte length as in
-                // doEnrollBy800P.
-                bwSave.Write(bytebuffer, 12, MAX_TEMPLATE_SIZE);
-                bwSave.Close();
-                myIniFile.Close();
+                    // The template is saved from offset 12 with the same 384-byte length as in
+                    // doEnrollBy800P.
+                    bwSave.Write(bytebuffer, 12, MAX_TEMPLATE_SIZE);
+                    bwSave.Close();
+                    myIniFile.Close();
+                }
+                catch (Exception)
+                {
+                    // A template that cannot be saved fails like the other steps.
+                    if (myIniFile != null) myIniFile.Close();
+                    s = THTA830DLL.HUNHTACloseSocket(lHandle);
+                    lHandle = -1;
+                    throw;
+                }
 
                 myIniFile = null;
                 bwSave = null;

@@ -232,6 +232,8 @@ namespace ZALRARIO
 				Array.Copy(cmdData, sendBuf, 4);
 				Camellia_EncryptBlock(128, sendBuf, bsubkey, outData);
 				recvBuf = tempSerial.Talk(outData, 0, 16);
+				// No reply is taken as an empty one.
+				if (recvBuf == null) recvBuf = new byte[0];
 
 				byte[] chk = new byte[16];
 				// A 560-byte reply carries a 16-byte trailer at offset 544. The trailer is
@@ -265,8 +267,8 @@ namespace ZALRARIO
 				// Bytes 0 and 3 must be zero, and the XOR of every 4-byte word before the last
 				// must equal the last word. For 544 bytes that folds the 135 words at offsets 0 to
 				// 536 and compares the result with bytes 540 to 543. XOR of two bytes stays within
-				// 0..255, so Convert.ToByte never overflows.
-				if (retRecvBuf[0] == 0 & retRecvBuf[3] == 0)
+				// 0..255, so Convert.ToByte never overflows. An empty reply fails the check.
+				if (retRecvBuf.Length > 0 && retRecvBuf[0] == 0 & retRecvBuf[3] == 0)
 				{
 					byte[] cs = new byte[4];
 					cs[0] = retRecvBuf[0];

@@ -349,18 +349,31 @@ namespace ZALRARIO
 				string full_name = "";
 				full_name = k + "_" + file_name;
 
-				// FileMode.CreateNew throws if the file exists, so a file left by an earlier run
-				// is removed first.
-				if (File.Exists(full_name))
-					File.Delete(full_name);
+				FileStream fs = null;
+				BinaryWriter m_binWriter = null;
+				try
+				{
+					// FileMode.CreateNew throws if the file exists, so a file left by an earlier run
+					// is removed first.
+					if (File.Exists(full_name))
+						File.Delete(full_name);
 
-				FileStream fs = new FileStream(full_name, System.IO.FileMode.CreateNew);
-				BinaryWriter m_binWriter = new BinaryWriter(fs);
+					fs = new FileStream(full_name, System.IO.FileMode.CreateNew);
+					m_binWriter = new BinaryWriter(fs);
 
-				// Start from 12th offset. And PS3 template total size is 384 bytes.
-				m_binWriter.Write(rd_tmp, 12, MAX_TEMPLATE_SIZE);
-				m_binWriter.Close();
-				fs.Close();
+					// Start from 12th offset. And PS3 template total size is 384 bytes.
+					m_binWriter.Write(rd_tmp, 12, MAX_TEMPLATE_SIZE);
+					m_binWriter.Close();
+					fs.Close();
+				}
+				catch (Exception)
+				{
+					// A sample that cannot be saved closes the file and the channel, as every other
+					// failure does.
+					if (fs != null) fs.Close();
+					iReturn = SYRANOR2400DLL.CloseChannel(usHandle);
+					throw;
+				}
 
 				fs = null;
 				m_binWriter = null;
@@ -521,16 +534,29 @@ namespace ZALRARIO
 				if (_onRecvStrCallback != null) _onRecvStrCallback(str_Err4 + " (No." + k + ") ");
 				full_name = k.ToString() + "_" + file_name;
 
-				if (File.Exists(full_name))
-					File.Delete(full_name);
+				FileStream fs = null;
+				BinaryWriter m_binWriter = null;
+				try
+				{
+					if (File.Exists(full_name))
+						File.Delete(full_name);
 
-				FileStream fs = new FileStream(full_name, System.IO.FileMode.CreateNew);
-				BinaryWriter m_binWriter = new BinaryWriter(fs);
+					fs = new FileStream(full_name, System.IO.FileMode.CreateNew);
+					m_binWriter = new BinaryWriter(fs);
 
-				// Start from 12th offset. And PS3 template total size is 384 bytes.
-				m_binWriter.Write(rd_tmp, 12, MAX_TEMPLATE_SIZE);
-				m_binWriter.Close();
-				fs.Close();
+					// Start from 12th offset. And PS3 template total size is 384 bytes.
+					m_binWriter.Write(rd_tmp, 12, MAX_TEMPLATE_SIZE);
+					m_binWriter.Close();
+					fs.Close();
+				}
+				catch (Exception)
+				{
+					// A sample that cannot be saved fails like the other steps.
+					if (fs != null) fs.Close();
+					return_Struct = THTA830DLL.HUNHTACloseSocket(lHandle);
+					lHandle = -1;
+					throw;
+				}
 
 				fs = null;
 				m_binWriter = null;

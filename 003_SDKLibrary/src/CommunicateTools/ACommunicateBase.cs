@@ -87,6 +87,7 @@ namespace SDKLibrary.CommunicateTools
             Array.Clear( this._WriteBuffer, 0, DEFAULT_BUFFER_LENGTH ); // Clear WRITE data buffer
             Array.Clear( this._ReadBuffer,  0, DEFAULT_BUFFER_LENGTH ); // Clear READ  data buffer
             this._Talking                           = this.RunTalking;  // Set talking memberfunction
+            this._AsyncTalking                      = this.Talk;        // Set async talking memberfunction
         }
 
         /// <summary>
@@ -172,19 +173,19 @@ namespace SDKLibrary.CommunicateTools
         /// <param name="state"></param>
         /// <returns></returns>
         public virtual IAsyncResult     BeginTalk( byte[] buffer, int offset, int size, AsyncCallback callBack , object state ){
-            // This path takes no lock, so it can overwrite _WriteBuffer while a synchronous Talk
-            // is still sending.
+            // The command is copied now and sent by Talk on a worker thread, under the same lock
+            // as a synchronous Talk.
             try
             {
                 // FORMU DATA BUFFER
-                Array.Copy( buffer, offset, this._WriteBuffer, 0, size );
-                this._WriteSize         = size;
+                byte[] ltCommand        = new byte[ size ];
+                Array.Copy( buffer, offset, ltCommand, 0, size );
                 this._IsTalking	        = true;
 
                 // START COMMUNICATION
                 // TALKING ...
                 // START TALKING
-                return this._Talking.BeginInvoke(callBack, state);
+                return this._AsyncTalking.BeginInvoke( ltCommand, 0, size, callBack, state );
             }
             catch( Exception eexp ){
                 // The talking mark is cleared only when starting fails; on success EndTalk clears
@@ -212,7 +213,7 @@ namespace SDKLibrary.CommunicateTools
                 this._IsTalking         = false;
 
                 // GET RESULT
-                return this._Talking.EndInvoke( asyncResult );
+                return this._AsyncTalking.EndInvoke( asyncResult );
             }
             catch( Exception eexp ){
                 throw eexp;
@@ -490,8 +491,8 @@ namespace SDKLibrary.CommunicateTools
                             {
                                 state = 11;
                                 n = 0;
-                                // The end index reported differs by length mode: 12 + length for
-                                // short, 14 + length for long.
+                                // The frame is 12 + length bytes with a short length and 14 +
+                                // length with a long one.
                                 len_chk = MIN_READ_BUFFER_LENGTH + len;
                                 header_index++;
                             }
@@ -526,17 +527,15 @@ namespace SDKLibrary.CommunicateTools
                         recv_crc = abyt;
                         recv_crc = recv_crc << 8;
                         recv_crc += tmp_byte;
-                        // The CRC covers the received buffer from index 0 up to and including the
-                        // ETX, so bytes before the frame start count too.
-                        calc_crc = CRC16.GenCRC16(this._ReadBuffer, n_chk_pos + 1);
+                        // The CRC covers the frame from its start up to and including the ETX.
+                        calc_crc = CRC16.GenCRC16(this._ReadBuffer.Skip(start_index).ToArray(), n_chk_pos + 1 - start_index);
                         // The received CRC is little-endian: the low byte comes first, in state
                         // 13.
                         if (recv_crc == calc_crc)
                         {
                             ioStartIndex = start_index;
-                            // The end index is a length counted from 0, not offset from
-                            // start_index, so a frame starting later reports a shorter span.
-                            ioEndIndex = len_chk;
+                            // The end index is just past the frame, start_index plus its length.
+                            ioEndIndex = start_index + len_chk;
                             flag = true;
                         }
                         // After state 14 the machine stays there, so any trailing byte rechecks
@@ -572,12 +571,13 @@ namespace SDKLibrary.CommunicateTools
         // ON TALKING STATUS.
         protected volatile bool         _IsTalking = false;
         /// <summary>
-        /// Guards the shared read and write buffers in Talk; the async path does not take it.
+        /// Guards the shared read and write buffers in Talk, which the async path runs through too.
         /// </summary>
         protected object	            _ThisLock = new object();		// LOCK
 
         // TALKING MEMBERFUNCTION.
         protected TalkingJob	        _Talking;						// CODE BLOCK
+        protected Func<byte[], int, int, byte[]> _AsyncTalking;         // CODE BLOCK of BeginTalk
         #endregion MEMBERS
     }
 }

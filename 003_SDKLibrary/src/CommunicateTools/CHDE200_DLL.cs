@@ -262,7 +262,7 @@ namespace SDKLibrary.CommunicateTools
                 Array.Copy(byReturnBuffer, 0, outBuffer, (i * 72 + 32), byReturnBuffer.Length);                
 
                 // 記錄編號：寫死在 Data array 的 52~61 bytes
-                strReturnData = (0 <= iEvtRecNum && iEvtRecNum < 255) ? iEvtRecNum.ToString("D") : iEvtRecNum.ToString("X");
+                strReturnData = iEvtRecNum.ToString("D");
                 byReturnBuffer = System.Text.Encoding.ASCII.GetBytes(strReturnData);
                 Array.Copy(byReturnBuffer, 0, outBuffer, (i * 72 + 52), byReturnBuffer.Length);                
 

@@ -68,12 +68,13 @@ namespace SDKLibrary.CommunicateTools
             }
             int rtnError = 0;
             int outLength = 0;
+            // Without a buffer from the caller the reply goes to a scratch buffer.
+            if (outBuffer == null) outBuffer = new byte[1024];
             if (!obj.DoPolling(inPrevRecord, outBuffer, ref outLength, ref rtnError))
             {
                 return rtnError;
             }
-            // The first byte of the polled data is copied out as the record value. outBuffer must
-            // therefore hold at least one byte after a successful poll.
+            // The first byte of the polled data is copied out as the record value.
             outRecord = outBuffer[0];
             return 0;
         }

@@ -34,11 +34,13 @@ namespace SDKLibrary.CommunicateTools
         /// <returns></returns>
         public static bool IsIP_Alive(IPAddress inIP_Address, ref int ioTimeOut)
         {
-            System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping();
-            System.Net.NetworkInformation.PingReply pingResult = ping.Send(inIP_Address, ioTimeOut);
-            // On return, ioTimeOut holds the measured round-trip time instead of the timeout.
-            ioTimeOut = (int)pingResult.RoundtripTime;
-            return pingResult.Status == System.Net.NetworkInformation.IPStatus.Success;
+            using (System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping())
+            {
+                System.Net.NetworkInformation.PingReply pingResult = ping.Send(inIP_Address, ioTimeOut);
+                // On return, ioTimeOut holds the measured round-trip time instead of the timeout.
+                ioTimeOut = (int)pingResult.RoundtripTime;
+                return pingResult.Status == System.Net.NetworkInformation.IPStatus.Success;
+            }
         }
     }
 }

@@ -228,8 +228,8 @@ namespace SDKLibrary.CommunicateTools
                 && n_tmp_head		>= 0
                 && n_tmp_tail		>= 0
                 && n_tmp_head		< n_tmp_tail ){
-			    // The tail from CheckReadBuffer24 is a length, not an index, so the copied span is
-			    // that length minus the start.
+			    // The tail from CheckReadBuffer24 is just past the frame, so the copied span is the
+			    // tail minus the start.
 			    int count		            = n_tmp_tail - n_tmp_head;
 			    ret_bytes		            = new byte[ count ];
 			    Array.Copy( this._ReadBuffer, n_tmp_head, ret_bytes, 0, count );

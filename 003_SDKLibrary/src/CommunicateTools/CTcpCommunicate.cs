@@ -137,7 +137,7 @@ namespace SDKLibrary.CommunicateTools
                     this._IsConnected       = false;
                     break;
                 }
-                // A 0x42 frame is CRC-checked by CheckReadBuffer24, whose tail is a length.
+                // A 0x42 frame is CRC-checked by CheckReadBuffer24, whose tail is just past the frame.
                 if( this.CheckReadBuffer24( ref n_head, ref n_tail ) && n_head < n_tail ){
                     n_count                 = n_tail - n_head;
                 }
