@@ -12,16 +12,16 @@ namespace CommLibrary
         /// Fills the list with years from last year through twelve years ahead, 14 entries in all,
         /// e.g. 2023 through 2036 when today falls in 2024.
         /// </summary>
-        public void genYear(ToolStripComboBox ComBoxMonth)
+        public void genYear(ToolStripComboBox ComBoxYear)
         {
-            DateTime dtMon;
+            DateTime dtYear;
             DateTime dtToday = System.DateTime.Today;
             DateTime dtFrom = dtToday.AddYears(-1);
             DateTime dtTo = dtToday.AddYears(12);
-            ComBoxMonth.Items.Clear();
-            for (dtMon = dtFrom; dtMon <= dtTo; dtMon = dtMon.AddYears(1))
+            ComBoxYear.Items.Clear();
+            for (dtYear = dtFrom; dtYear <= dtTo; dtYear = dtYear.AddYears(1))
             {
-                ComBoxMonth.Items.Add(dtMon.Year.ToString());
+                ComBoxYear.Items.Add(dtYear.Year.ToString());
             }
         }
 

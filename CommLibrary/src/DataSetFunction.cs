@@ -111,8 +111,8 @@ namespace CommLibrary
 				cmd.Connection = cn;
 				foreach (DataTable dt in source.Tables)
 				{
-					string tmp="";//創建表
-					string sqlvaules="";//插入初始的數據
+					string sqlColumns="";//創建表
+					string sqlValues="";//插入初始的數據
 					string sqlField = "";//EXECL的字段名
 					//用此來快速獲取Output表的列數
 					int tableColumnCount = dt.Columns.Count;
@@ -120,29 +120,29 @@ namespace CommLibrary
 					{
 						// Every column is created as text, so numbers and dates are stored as
 						// strings.
-						tmp+="["+dc.Caption+"] varchar(200),";
+						sqlColumns+="["+dc.Caption+"] varchar(200),";
 						sqlField+="["+dc.Caption+"],";
 					}
-					tmp=tmp.Remove(tmp.Length-1);
+					sqlColumns=sqlColumns.Remove(sqlColumns.Length-1);
 					sqlField=sqlField.Remove(sqlField.Length-1);
 					//創建一個名為dt.TableName表格
 					cmd.Parameters.Clear();
-					cmd.CommandText="create table ["+dt.TableName+"] ("+tmp+")";
+					cmd.CommandText="create table ["+dt.TableName+"] ("+sqlColumns+")";
 					cmd.ExecuteNonQuery();
             		//對錶格進行添加數據=╮(╯_╰)╭
 					foreach (DataRow dr in dt.Rows)
 					{
-						sqlvaules="";
+						sqlValues="";
 						cmd.Parameters.Clear();
 						for(int i=0;i<tableColumnCount;i++)
 						{							
-							sqlvaules+="?,";
+							sqlValues+="?,";
 							// Jet binds "?" parameters by position, so the "@p" names are ignored.
 							// Their order must match the column order in sqlField.
 							cmd.Parameters.AddWithValue("@p"+i, dr[i].ToString());
 						}
-						sqlvaules=sqlvaules.Remove(sqlvaules.Length-1);
-						cmd.CommandText="INSERT INTO ["+dt.TableName+"] ("+sqlField+") VALUES("+sqlvaules+")";
+						sqlValues=sqlValues.Remove(sqlValues.Length-1);
+						cmd.CommandText="INSERT INTO ["+dt.TableName+"] ("+sqlField+") VALUES("+sqlValues+")";
 						cmd.ExecuteNonQuery();
 					}
 				}
@@ -183,8 +183,8 @@ namespace CommLibrary
 				OleDbDataAdapter ad = new OleDbDataAdapter();
 				cmd.Connection = cn;
 
-				string tmp = "";//創建表
-				string sqlvaules = "";//插入初始的數據
+				string sqlColumns = "";//創建表
+				string sqlValues = "";//插入初始的數據
 				string sqlField = "";//EXECL的字段名
 				//用此來快速獲取Output表的列數
 				int tableColumnCount = source.ColumnCount;
@@ -192,11 +192,11 @@ namespace CommLibrary
 				{
                     if (dc.Visible == true)
                     {
-                        tmp += "[" + dc.HeaderText + "] varchar(200),";
+                        sqlColumns += "[" + dc.HeaderText + "] varchar(200),";
                         sqlField += "[" + dc.HeaderText + "],";
                     }
 				}
-				tmp = tmp.Remove(tmp.Length - 1);
+				sqlColumns = sqlColumns.Remove(sqlColumns.Length - 1);
 				sqlField = sqlField.Remove(sqlField.Length - 1);
                 try
                 {
@@ -210,13 +210,13 @@ namespace CommLibrary
                 }
 
                 //創建一個名為Output的表格
-                cmd.CommandText = "create table [Output] (" + tmp + ")";
+                cmd.CommandText = "create table [Output] (" + sqlColumns + ")";
                 cmd.ExecuteNonQuery();
                 //對錶格進行添加數據=╮(╯_╰)╭
                 foreach (DataGridViewRow dr in source.Rows)
                 {
                     if (dr.IsNewRow) continue;
-                    sqlvaules = "";
+                    sqlValues = "";
                     cmd.Parameters.Clear();
                     for (int i = 0; i < tableColumnCount; i++)
                     {
@@ -224,12 +224,12 @@ namespace CommLibrary
                         // line up with sqlField.
                         if (dr.Cells[i].Visible == true)
                         {
-                            sqlvaules += "?,";
+                            sqlValues += "?,";
                             cmd.Parameters.AddWithValue("@p" + i, Convert.ToString(dr.Cells[i].Value));
                         }
                     }
-                    sqlvaules = sqlvaules.Remove(sqlvaules.Length - 1);
-                    cmd.CommandText = "INSERT INTO [Output] (" + sqlField + ") VALUES(" + sqlvaules + ")";
+                    sqlValues = sqlValues.Remove(sqlValues.Length - 1);
+                    cmd.CommandText = "INSERT INTO [Output] (" + sqlField + ") VALUES(" + sqlValues + ")";
                     cmd.ExecuteNonQuery();
                 }
 
