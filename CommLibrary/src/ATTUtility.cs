@@ -202,11 +202,11 @@ namespace CommLibrary
             // A 19-character "yyyy/MM/dd HH:mm:ss" is cut to its first 16 characters, dropping
             // seconds, so the result is in whole minutes for that format.
             if (strDT1.Length == 19)
-                dt1 = Convert.ToDateTime(strDT1.Substring(0, 16).ToString());
+                dt1 = Convert.ToDateTime(strDT1.Substring(0, 16));
             else
                 dt1 = Convert.ToDateTime(strDT1);
             if (strDT2.Length == 19)
-                dt2 = Convert.ToDateTime(strDT2.Substring(0, 16).ToString());
+                dt2 = Convert.ToDateTime(strDT2.Substring(0, 16));
             else
                 dt2 = Convert.ToDateTime(strDT2);
             // Signed: positive when strDT1 is later than strDT2, e.g. "2024/01/01 09:30" minus
@@ -219,7 +219,7 @@ namespace CommLibrary
         {
 
             // Always returns a non-negative span, whichever argument is later.
-            TimeSpan ts1 = new TimeSpan();
+            TimeSpan ts1;
             if (System.DateTime.Compare(dtDT1,dtDT2)>0)
                 ts1 = dtDT1 - dtDT2;
             else
@@ -394,7 +394,6 @@ namespace CommLibrary
                 conn = new System.Data.OleDb.OleDbConnection(strConn);
                 conn.Open();
                 System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
-                System.Data.OleDb.OleDbDataAdapter da = new System.Data.OleDb.OleDbDataAdapter();
                 cmd.Connection = conn;
                 foreach (DataTable dt in source.Tables)
                 {

@@ -96,11 +96,8 @@ namespace CommLibrary
     {
         public string getTodayMonth() 
         {
-            string sRtn = "";
             DateTime currentTime = DateTime.Today;
-            sRtn = currentTime.Year.ToString() + "/" + string.Format("{0:00}", currentTime.Month);
-
-            return sRtn;
+            return currentTime.Year.ToString() + "/" + string.Format("{0:00}", currentTime.Month);
         }
 
         public string getToday()
@@ -209,11 +206,9 @@ namespace CommLibrary
         {
             DateTime dt = Convert.ToDateTime(strDate);
             dt=dt.AddDays(iDays);
-            string strRtn = "";
             // Month and day are zero-padded, e.g. "2024/01/30" plus 3 days gives "2024/02/02". A
             // negative count moves back.
-            strRtn = dt.Year.ToString() + "/" + string.Format("{0:00}", dt.Month) + "/" + string.Format("{0:00}", dt.Day);
-            return strRtn;
+            return dt.Year.ToString() + "/" + string.Format("{0:00}", dt.Month) + "/" + string.Format("{0:00}", dt.Day);
         }
         #endregion
 
@@ -227,7 +222,7 @@ namespace CommLibrary
                 // A 19-character value such as "2020/01/02 03:04:05" is cut to "2020/01/02 03:04",
                 // dropping the seconds so the result counts whole minutes. Other lengths keep
                 // their seconds.
-                dt1 = Convert.ToDateTime(strDT1.Substring(0, 16).ToString());
+                dt1 = Convert.ToDateTime(strDT1.Substring(0, 16));
             }
             else
             {
@@ -237,7 +232,7 @@ namespace CommLibrary
             DateTime dt2;
             if (strDT2.Length == 19)
             {
-                dt2 = Convert.ToDateTime(strDT2.Substring(0, 16).ToString());
+                dt2 = Convert.ToDateTime(strDT2.Substring(0, 16));
             }
             else
             {
@@ -256,7 +251,7 @@ namespace CommLibrary
         public double calcTimeDiff(DateTime dtDT1, DateTime dtDT2)
         {
 
-            TimeSpan span = new TimeSpan();
+            TimeSpan span;
             // The larger value is subtracted from the smaller, so the order of the arguments does
             // not matter.
             if (DateTime.Compare(dtDT1, dtDT2) > 0)
@@ -319,9 +314,8 @@ namespace CommLibrary
             DateTime dt1 = System.Convert.ToDateTime(sDate1);
             DateTime dt2 = System.Convert.ToDateTime(sDate2);
 
-            TimeSpan span = new TimeSpan();
-            span = dt1 - dt2;
-            return Convert.ToDouble(span.TotalDays);
+            TimeSpan span = dt1 - dt2;
+            return span.TotalDays;
         }
         catch (Exception)
         {
@@ -393,7 +387,7 @@ namespace CommLibrary
                 {
                     if (dgv.Columns[w].Visible)
                     {
-                        data = data + dgv.Columns[w].HeaderText.ToString() + Convert.ToChar(9);
+                        data = data + dgv.Columns[w].HeaderText + Convert.ToChar(9);
                     }
                 }
 

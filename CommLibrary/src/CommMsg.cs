@@ -92,8 +92,7 @@ namespace CommLibrary
         public static string Language(string xmlPath)
         {
             XmlINI inOut = new XmlINI();
-            string szConnection = inOut.GetKey(xmlPath, "ActiveLanguage", (string)null);
-            return szConnection;
+            return inOut.GetKey(xmlPath, "ActiveLanguage", null);
         }
 
         public static string Language()
@@ -149,7 +148,7 @@ namespace CommLibrary
                 CurrentSetupLanguage = Language();
 
 
-            string languageFilePath = AppDomain.CurrentDomain.BaseDirectory.ToString() + @"\Language\"
+            string languageFilePath = AppDomain.CurrentDomain.BaseDirectory + @"\Language\"
                                       + CurrentSetupLanguage + @"\" + _languageFile;
 
             if (!File.Exists(languageFilePath))
@@ -161,7 +160,7 @@ namespace CommLibrary
             {
 
                 XmlDocument doc = new XmlDocument();
-                XmlElement root = default(XmlElement);
+                XmlElement root;
 
                 // With no resolver, loading never fetches external DTDs or entities named in the
                 // language file.
@@ -558,11 +557,8 @@ namespace CommLibrary
         /// <returns>字串型態</returns>
         public static string Bin2Dec(int binVal, Int32 len)
         {
-            string sRet = null;
             // Same decode, limited to the Int16 range and zero-padded to two digits: 0x05 -> "05".
-            sRet = Convert.ToInt16(Convert.ToString(binVal, 16)).ToString("D2");
-
-            return sRet;
+            return Convert.ToInt16(Convert.ToString(binVal, 16)).ToString("D2");
         }
         #endregion
 

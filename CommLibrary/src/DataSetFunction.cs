@@ -107,7 +107,6 @@ namespace CommLibrary
 				cn = new OleDbConnection(strCon);
 				cn.Open();
 				OleDbCommand cmd = new OleDbCommand();
-				OleDbDataAdapter ad = new OleDbDataAdapter();
 				cmd.Connection = cn;
 				foreach (DataTable dt in source.Tables)
 				{
@@ -180,7 +179,6 @@ namespace CommLibrary
 				cn = new OleDbConnection(strCon);
 				cn.Open();
 				OleDbCommand cmd = new OleDbCommand();
-				OleDbDataAdapter ad = new OleDbDataAdapter();
 				cmd.Connection = cn;
 
 				string sqlColumns = "";//創建表

@@ -13,7 +13,7 @@ namespace CommLibrary
         {
             string filepath = System.AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
             filepath += @"PollingData.txt";
-            FileStream fs = System.IO.File.Open(@filepath, FileMode.Append, FileAccess.Write);
+            FileStream fs = System.IO.File.Open(filepath, FileMode.Append, FileAccess.Write);
             BinaryWriter w = new BinaryWriter(fs);
             w.Write(databuffer);
             w.Close();
@@ -36,7 +36,7 @@ namespace CommLibrary
             // The timestamp uses the current culture's default format, and the line break is
             // appended by the next call.
             System.IO.File.AppendAllText(filepath,  err + "  " + time.ToString());
-            System.IO.File.AppendAllText(filepath, string.Format("\r\n"));
+            System.IO.File.AppendAllText(filepath, "\r\n");
         }
 
     }
