@@ -170,11 +170,10 @@ namespace ZALRARIO
         }
 
 
-        public static void getNames(Form form, string filename)
+        public static void getNames(Form form, string lang)
         {
-            // The second argument is a language code, not a path; it picks Resource_<code>.xml or
-            // the fallback file.
-            Hashtable table = ReadResource(form.Name, filename);
+            // The language code picks Resource_<code>.xml or the fallback file.
+            Hashtable table = ReadResource(form.Name, lang);
 
             Control.ControlCollection controls = form.Controls;
             try
@@ -327,24 +326,24 @@ namespace ZALRARIO
         /// Exports the form's current captions into Resource_&lt;code&gt;.xml, keeping the old file
         /// as a time-stamped copy first.
         /// </summary>
-        public static void setNames(Form form, string filename)
+        public static void setNames(Form form, string lang)
         {
             Control.ControlCollection controls = form.Controls;
             string name = "";
             string text = "";
 
-            if (File.Exists("languages/Resource_" + filename + ".xml"))
+            if (File.Exists("languages/Resource_" + lang + ".xml"))
             {
                 // The copy name appends the time to the code, for example
                 // Resource_EN201501021304050000.xml, so successive exports do not overwrite each
                 // other.
-                File.Copy("languages/Resource_" + filename + ".xml","languages/Resource_" + filename + String.Format("{0:yyyyMMddHHmmssffff}",System.DateTime.Now) + ".xml");
+                File.Copy("languages/Resource_" + lang + ".xml","languages/Resource_" + lang + String.Format("{0:yyyyMMddHHmmssffff}",System.DateTime.Now) + ".xml");
 
             }
 
             // Opening the writer truncates the existing file, which is why the copy above must
             // happen first.
-            XmlTextWriter writer = new XmlTextWriter("languages/Resource_" + filename + ".xml", Encoding.UTF8);
+            XmlTextWriter writer = new XmlTextWriter("languages/Resource_" + lang + ".xml", Encoding.UTF8);
             writer.Formatting = Formatting.Indented;
             writer.Indentation = 4;
 
@@ -355,7 +354,7 @@ namespace ZALRARIO
             writer.WriteStartElement("Controls");
             // The form entry is written with its name lower-cased, while top-level controls below
             // keep their original case.
-            WriteContorlsToXml(form.Name.ToLower(), form.Text, writer);
+            WriteControlsToXml(form.Name.ToLower(), form.Text, writer);
 
             foreach (Control c in controls)
             {
@@ -366,7 +365,7 @@ namespace ZALRARIO
                 if (c.GetType() == typeof(TabControl)) SetSubControls(c.Controls, writer);
                 if (c.GetType() == typeof(Panel)) SetSubControls(c.Controls, writer);
                 if (c.GetType() == typeof(GroupBox)) SetSubControls(c.Controls, writer);
-                WriteContorlsToXml(c.Name, c.Text, writer);
+                WriteControlsToXml(c.Name, c.Text, writer);
 
                 if (c.GetType() == typeof(DataGridView))
                 {
@@ -378,7 +377,7 @@ namespace ZALRARIO
                         {
                             name = ((System.Windows.Forms.DataGridView)c).Columns[i].Name;
                             text = ((System.Windows.Forms.DataGridView)c).Columns[i].HeaderText;
-                            WriteContorlsToXml(name, text, writer);
+                            WriteControlsToXml(name, text, writer);
                         }
 
                     }
@@ -393,7 +392,7 @@ namespace ZALRARIO
                     {
                         name = ((System.Windows.Forms.ToolStrip)c).Items[i].Name;
                         text = ((System.Windows.Forms.ToolStrip)c).Items[i].Text;
-                        WriteContorlsToXml(name, text, writer);
+                        WriteControlsToXml(name, text, writer);
 
                     }
 
@@ -411,7 +410,7 @@ namespace ZALRARIO
 
         }
 
-        private static void WriteContorlsToXml(string aName, string aText, XmlTextWriter writer)
+        private static void WriteControlsToXml(string aName, string aText, XmlTextWriter writer)
         {
             writer.WriteStartElement("Control");
             writer.WriteAttributeString("name", aName);
@@ -433,13 +432,13 @@ namespace ZALRARIO
                 if (c.GetType() == typeof(TabControl)) SetSubControls(c.Controls, writer);
                 if (c.GetType() == typeof(Panel)) SetSubControls(c.Controls, writer);
                 if (c.GetType() == typeof(GroupBox)) SetSubControls(c.Controls, writer);
-                WriteContorlsToXml(c.Name.ToLower(), c.Text, writer);
+                WriteControlsToXml(c.Name.ToLower(), c.Text, writer);
 
                 if (c.GetType() == typeof(ToolStrip))
                 {
                     for (int i = 0; i < ((ToolStrip)c).Items.Count; i++)
                     {
-                        WriteContorlsToXml(((ToolStrip)c).Items[i].Name, ((ToolStrip)c).Items[i].Text, writer);
+                        WriteControlsToXml(((ToolStrip)c).Items[i].Name, ((ToolStrip)c).Items[i].Text, writer);
                     }
                 }
 
@@ -449,7 +448,7 @@ namespace ZALRARIO
                     {
                         for (int i = 0; i < ((System.Windows.Forms.DataGridView)c).ColumnCount; i++)
                         {
-                            WriteContorlsToXml(((System.Windows.Forms.DataGridView)c).Columns[i].Name, ((System.Windows.Forms.DataGridView)c).Columns[i].HeaderText, writer);
+                            WriteControlsToXml(((System.Windows.Forms.DataGridView)c).Columns[i].Name, ((System.Windows.Forms.DataGridView)c).Columns[i].HeaderText, writer);
                         }
 
                     }
