@@ -47,27 +47,27 @@ namespace ZALRARIO
 		{
 			add
 			{
-				RecvStrCallback recvStrCallback2 = this._onRecvStrCallback;
-				RecvStrCallback recvStrCallback;
+				RecvStrCallback inst = this._onRecvStrCallback;
+				RecvStrCallback local;
 				do
 				{
-					recvStrCallback = recvStrCallback2;
-					RecvStrCallback recvStrCallback3 = (RecvStrCallback)(object)Delegate.Combine((Delegate)recvStrCallback, (Delegate)value);
-					recvStrCallback2 = Interlocked.CompareExchange<RecvStrCallback>(ref this._onRecvStrCallback, recvStrCallback3, recvStrCallback);
+					local = inst;
+					RecvStrCallback target = (RecvStrCallback)Delegate.Combine(local, value);
+					inst = Interlocked.CompareExchange<RecvStrCallback>(ref this._onRecvStrCallback, target, local);
 				}
-				while (!object.ReferenceEquals(recvStrCallback2, recvStrCallback));
+				while (!object.ReferenceEquals(inst, local));
 			}
 			remove
 			{
-				RecvStrCallback recvStrCallback2 = this._onRecvStrCallback;
-				RecvStrCallback recvStrCallback;
+				RecvStrCallback inst = this._onRecvStrCallback;
+				RecvStrCallback local;
 				do
 				{
-					recvStrCallback = recvStrCallback2;
-					RecvStrCallback recvStrCallback3 = (RecvStrCallback)(object)Delegate.Remove((Delegate)recvStrCallback, (Delegate)value);
-					recvStrCallback2 = Interlocked.CompareExchange<RecvStrCallback>(ref this._onRecvStrCallback, recvStrCallback3, recvStrCallback);
+					local = inst;
+					RecvStrCallback target = (RecvStrCallback)Delegate.Remove(local, value);
+					inst = Interlocked.CompareExchange<RecvStrCallback>(ref this._onRecvStrCallback, target, local);
 				}
-				while (!object.ReferenceEquals(recvStrCallback2, recvStrCallback));
+				while (!object.ReferenceEquals(inst, local));
 			}
 		}
 
@@ -75,27 +75,27 @@ namespace ZALRARIO
 		{
 			add
 			{
-				RecvStrCallback recvStrCallback2 = this._onTimerCallback;
-				RecvStrCallback recvStrCallback;
+				RecvStrCallback inst = this._onTimerCallback;
+				RecvStrCallback local;
 				do
 				{
-					recvStrCallback = recvStrCallback2;
-					RecvStrCallback recvStrCallback3 = (RecvStrCallback)(object)Delegate.Combine((Delegate)recvStrCallback, (Delegate)value);
-					recvStrCallback2 = Interlocked.CompareExchange<RecvStrCallback>(ref this._onTimerCallback, recvStrCallback3, recvStrCallback);
+					local = inst;
+					RecvStrCallback target = (RecvStrCallback)Delegate.Combine(local, value);
+					inst = Interlocked.CompareExchange<RecvStrCallback>(ref this._onTimerCallback, target, local);
 				}
-				while (!object.ReferenceEquals(recvStrCallback2, recvStrCallback));
+				while (!object.ReferenceEquals(inst, local));
 			}
 			remove
 			{
-				RecvStrCallback recvStrCallback2 = this._onTimerCallback;
-				RecvStrCallback recvStrCallback;
+				RecvStrCallback inst = this._onTimerCallback;
+				RecvStrCallback local;
 				do
 				{
-					recvStrCallback = recvStrCallback2;
-					RecvStrCallback recvStrCallback3 = (RecvStrCallback)(object)Delegate.Remove((Delegate)recvStrCallback, (Delegate)value);
-					recvStrCallback2 = Interlocked.CompareExchange<RecvStrCallback>(ref this._onTimerCallback, recvStrCallback3, recvStrCallback);
+					local = inst;
+					RecvStrCallback target = (RecvStrCallback)Delegate.Remove(local, value);
+					inst = Interlocked.CompareExchange<RecvStrCallback>(ref this._onTimerCallback, target, local);
 				}
-				while (!object.ReferenceEquals(recvStrCallback2, recvStrCallback));
+				while (!object.ReferenceEquals(inst, local));
 			}
 		}
 
