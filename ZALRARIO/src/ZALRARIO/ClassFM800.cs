@@ -174,9 +174,9 @@ namespace ZALRARIO
         /// </summary>
         public void doEnrollBy800P()
         {
-            // The retry delay reuses the value 50, so the sleeps are 100 ms after a failed clear,
-            // 50 ms between other retries, and 150 ms after each saved finger.
-            Int32 delaytime = MAX_TEMPLATE_NUM;
+            // The retry delay is 50 ms, so the sleeps are 100 ms after a failed clear, 50 ms
+            // between other retries, and 150 ms after each saved finger.
+            Int32 delaytime = 50;
             string msg = AppLang.GetText("msg002");
             string msg2 = AppLang.GetText("msg007");
             string msg3 = AppLang.GetText("msg009");
@@ -190,7 +190,7 @@ namespace ZALRARIO
             UInt32 handle = 0;
 
             String ipAddr = _address;
-            int ipPort = Convert.ToInt32(_addressExt);
+            int ipPort = _addressExt;
             int ipID = _nodeid;
 
             //OpenChannel
