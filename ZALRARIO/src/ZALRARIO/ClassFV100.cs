@@ -35,7 +35,7 @@ namespace ZALRARIO
 		internal static extern void Camellia_EncryptBlock(int keyBitLength, byte[] plaintext, byte[] keyTable, byte[] ciphertext);
 
 		[DllImport("H1EDLL.dll", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
-		internal static extern void Camellia_DecryptBlock(int keyBitLength, byte[] ciphertext, byte[] eyTable, byte[] plaintext);
+		internal static extern void Camellia_DecryptBlock(int keyBitLength, byte[] ciphertext, byte[] keyTable, byte[] plaintext);
 
 		public delegate void RecvStrCallback(string str);
 		private RecvStrCallback _onRecvStrCallback;
@@ -253,10 +253,10 @@ namespace ZALRARIO
 				// last Array.Copy throws.
 				for (int i = 0; i < recvBuf.Length; i += 16)
 				{
-					byte[] re_sendBuf = new byte[16];
+					byte[] recvBlock = new byte[16];
 
-					Array.Copy(recvBuf, i, re_sendBuf, 0, 16);
-					Camellia_DecryptBlock(128, re_sendBuf, bsubkey, outData);
+					Array.Copy(recvBuf, i, recvBlock, 0, 16);
+					Camellia_DecryptBlock(128, recvBlock, bsubkey, outData);
 
 					int idx = retRecvBuf.Length;
 
@@ -286,16 +286,14 @@ namespace ZALRARIO
 
 					if (cs[0] == retRecvBuf[retRecvBuf.Length - 4] & cs[1] == retRecvBuf[retRecvBuf.Length - 3] & cs[2] == retRecvBuf[retRecvBuf.Length - 2] & cs[3] == retRecvBuf[retRecvBuf.Length - 1])
 					{
-						iLevel = (int)chk[0];
+						iLevel = chk[0];
 
 						return retRecvBuf;
 					}
 				}
 			}
 
-			retRecvBuf = new byte[0];
-
-			return retRecvBuf;
+			return new byte[0];
 		}
 
 		/// <summary>

@@ -182,7 +182,7 @@ namespace ZALRARIO
 		{
 			// Base delay of 50 ms: retries wait 100 ms after command 80 and 50 ms after commands
 			// 81 to 83, and 150 ms pass between the two samples.
-			int i_Delay_Time = MAX_TEMPLATE_NUM;
+			int i_Delay_Time = 50;
 
 			string str_Err1 = AppLang.GetText("msg002");
 			string str_Msg1 = AppLang.GetText("msg007");
@@ -199,8 +199,8 @@ namespace ZALRARIO
 			byte[] rd_tmp = new byte[512];
 			uint usHandle = 0; // SYRANOR2400
 
-			string addr = Convert.ToString(_address);
-			int addr_ext = Convert.ToInt32(_addressExt);
+			string addr = _address;
+			int addr_ext = _addressExt;
 			int nodeid = _nodeid;
 
 			int iReturn = -1;
