@@ -17,12 +17,12 @@ namespace SDKLibrary
         /// <summary>
         /// 当前批量导入进度
         /// </summary>
-        private static int _ProgessMax = 0;
+        private static int _ProgressMax = 0;
 
         /// <summary>
         /// 当前批量导入进度
         /// </summary>
-        private static int _ProgessValue = 0;
+        private static int _ProgressValue = 0;
 
         private ICommunicate _MyCommunicate = null;
         public SDKLibrary.CommunicateTools.ICommunicate MyCommunicate
@@ -765,14 +765,14 @@ namespace SDKLibrary
             byte[] SendData = new byte[OneCopyLen + 1]; // 发送数据缓冲区
 
             // The progress counters are static, shared by all instances, and never reset here, so
-            // _ProgessValue keeps adding up across calls.
-            _ProgessMax = SendCount;
+            // _ProgressValue keeps adding up across calls.
+            _ProgressMax = SendCount;
             for (int i = 0; i < SendCount; i++)
             {
                 Array.ConstrainedCopy(inCardItems, i * OneCopyLen, SendData, 1, OneCopyLen);
                 SendData[0] = (byte)ItemCount;
                 _MyDeviceAGC.DoMultiAddCard(SendData, ref sNow);
-                _ProgessValue++;
+                _ProgressValue++;
                 Thread.Sleep(10);
             }
 
@@ -786,7 +786,7 @@ namespace SDKLibrary
                 SendData[0] = (byte)(Tmp / inItemLen);
                 Array.ConstrainedCopy(inCardItems, inCardItems.Length - Tmp, SendData, 1, Tmp);
                 _MyDeviceAGC.DoMultiAddCard(SendData, ref sNow);
-                _ProgessValue++;
+                _ProgressValue++;
             }
 
             SYRANOR2400DLL.CloseChannel(ProdId);

@@ -356,7 +356,7 @@ namespace SDKLibrary.CommunicateTools
                                                       ref int       ioEndIndex ){
             // A byte-by-byte state machine over the whole receive buffer; each state consumes one
             // byte, and a frame that passes its CRC sets the result.
-            bool flag = false;
+            bool ret_bool = false;
             int n = 0;
             int len = 0;
             int header_index = 0;
@@ -536,14 +536,14 @@ namespace SDKLibrary.CommunicateTools
                             ioStartIndex = start_index;
                             // The end index is just past the frame, start_index plus its length.
                             ioEndIndex = start_index + len_chk;
-                            flag = true;
+                            ret_bool = true;
                         }
                         // After state 14 the machine stays there, so any trailing byte rechecks
-                        // the same CRC and can set the flag again.
+                        // the same CRC and can set the result again.
                         break;
                 }
             }
-            return flag;
+            return ret_bool;
         }
         #endregion // TOOLS
 
