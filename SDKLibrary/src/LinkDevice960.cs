@@ -146,7 +146,6 @@ namespace SDKLibrary
                     stime = sDateTime.Substring(8, 6);
 
                 }
-                ret = 0;
                 ret = THDACS.SetDateTime(int.Parse(nodeid), sdate, stime, ComHandle, timeout);
                 if (ret == 0)
                 {
@@ -192,7 +191,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.GetVersion(int.Parse(nodeid), VerData, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -242,7 +240,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetSysParaData(int.Parse(nodeid), VerData, ref recvLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -268,7 +265,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetParaData(int.Parse(nodeid), VerData, ref recvLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -296,7 +292,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetFlashData(int.Parse(nodeid), VerData, ref recvLength, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -323,7 +318,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetFlashData(int.Parse(nodeid), VerData, ref recvLength, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -347,7 +341,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetMifare(int.Parse(nodeid), ref iKeyType, ref iBlock,
                                                  ref  iStartDigit, ref iDigitLength,
                                                  ref iCompact, ComHandle, timeout);
@@ -378,7 +371,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetFlashData(int.Parse(nodeid), VerData, ref recvLength, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -406,7 +398,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetFlashData(int.Parse(nodeid), VerData, ref recvLength, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -434,7 +425,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetFlashData(int.Parse(nodeid), VerData, ref recvLength, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -464,7 +454,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacSetFlashData(int.Parse(nodeid), VerData, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -489,7 +478,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacSetFlashData(int.Parse(nodeid), VerData, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -514,7 +502,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacSetFlashData(int.Parse(nodeid), VerData, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -539,7 +526,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacSetFlashData(int.Parse(nodeid), VerData, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -564,7 +550,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacSetFlashData(int.Parse(nodeid), VerData, wAddress, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -585,12 +570,11 @@ namespace SDKLibrary
             int timeout = 2 * 2500;    //超时时间
             // The write length is the whole array length, so the caller must size VerData to the
             // device's parameter block.
-            int wLength = (int)VerData.Length;
+            int wLength = VerData.Length;
             //打开通讯句柄
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacSetParaData(int.Parse(nodeid), VerData, wLength, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -614,7 +598,6 @@ namespace SDKLibrary
             ret = OpenChannel(isTcp, address, port, ref ComHandle);
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacSetMifare(int.Parse(nodeid), iKeyType, iBlock, iStartDigit, iDigitLength, iCompact, cKeyValue, ComHandle, timeout);
                 if (ret != 0)
                 {
@@ -647,7 +630,6 @@ namespace SDKLibrary
             //*********读一遍取到原始值********
             if (ret == 0)
             {
-                ret = 0;
                 ret = THDACS.hacGetSysParaData(int.Parse(nodeid), wReadData, ref recvLength, ComHandle, timeout);
                 int read = 0;
                 // Anything other than a full 20-byte reply stops the write without sending anything

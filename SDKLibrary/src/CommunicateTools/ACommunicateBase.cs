@@ -447,7 +447,6 @@ namespace SDKLibrary.CommunicateTools
                         {
                             // If the check fails the state stays at 8, so the next byte is tried
                             // as a length.
-                            tmp_byte = 0;
                             tmp_byte = (abyt ^ 0xff) & 0xff;
                             if (len_check == tmp_byte)
                             {

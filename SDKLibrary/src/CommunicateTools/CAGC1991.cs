@@ -389,7 +389,7 @@ namespace SDKLibrary.CommunicateTools
                 encodeArray[9] = (byte)(dataLength & 0xFF);
                 encodeArray[10] = (byte)((dataLength & 0xFF00) >> 8);
             }
-            encodeArray[arrayLength - 1] = 3;//etx
+            encodeArray[arrayLength - 1] = CAGC1991.COMMAND_ETX;
             return encodeArray;
         }
 
