@@ -185,7 +185,7 @@ namespace ZALRARIO
             string msg6 = AppLang.GetText("msg020");
             string filename = "Test.data";
 
-            byte[] strHEXData = new byte[512];
+            byte[] fingerData = new byte[512];
 
             UInt32 handle = 0;
 
@@ -195,7 +195,7 @@ namespace ZALRARIO
 
             //OpenChannel
             int flg = -1;
-            bool _issoProgress = false;
+            bool captured = false;
 
             flg = SYRANOR2400DLL.OpenChannel(ipAddr, ipPort, ref handle);
             if (flg != 0)
@@ -213,10 +213,10 @@ namespace ZALRARIO
 
             int fpRetryCount = 0;
             int fpStatusRetry = 3;
-            int _fpcnt = 2;
+            int fpCount = 2;
             // Two fingers are enrolled. Each one goes through clear, first capture, second capture
             // and read, and any step failing 3 times aborts the whole enrollment.
-            for (int i = 1; i <= _fpcnt; i++)
+            for (int i = 1; i <= fpCount; i++)
             {
                 //Start Command
                 if (this._onRecvStrCallback != null)
@@ -250,8 +250,8 @@ namespace ZALRARIO
                 recByteCount = 0;
                 do
                 {
-                    _issoProgress = Fm800.DoSetCaptureFinger1(tempBuffer, 0, ref recByteCount);
-                    if (_issoProgress == true)
+                    captured = Fm800.DoSetCaptureFinger1(tempBuffer, 0, ref recByteCount);
+                    if (captured == true)
                         break;
                     fpRetryCount++;
                     Thread.Sleep(delaytime);
@@ -259,7 +259,7 @@ namespace ZALRARIO
 
                 // This checks the last result instead of the counter, which gives the same outcome
                 // as the counter test.
-                if (_issoProgress == false)
+                if (captured == false)
                 {
                     flg = SYRANOR2400DLL.CloseChannel(handle);
                     throw new Exception(msg4);
@@ -273,14 +273,14 @@ namespace ZALRARIO
                 flg = 0;
                 do
                 {
-                    _issoProgress = Fm800.DoSetCaptureFinger2(tempBuffer, 0, ref recByteCount);
-                    if (_issoProgress == true)
+                    captured = Fm800.DoSetCaptureFinger2(tempBuffer, 0, ref recByteCount);
+                    if (captured == true)
                         break;
                     fpRetryCount++;
                     Thread.Sleep(delaytime);
                 } while (fpRetryCount < fpStatusRetry);
 
-                if (_issoProgress == false)
+                if (captured == false)
                 {
                     flg = SYRANOR2400DLL.CloseChannel(handle);
                     throw new Exception(msg4);
@@ -295,7 +295,7 @@ namespace ZALRARIO
                     // failed try cannot leave stale lengths behind.
                     recByteCount = 0;
                     recByteCountR = 0;
-                    if (Fm800.DoGetFinger_Data(strHEXData, ref recByteCountR, ref recByteCount) == true)
+                    if (Fm800.DoGetFinger_Data(fingerData, ref recByteCountR, ref recByteCount) == true)
                         break;
                     fpRetryCount++;
                     Thread.Sleep(delaytime);
@@ -310,7 +310,7 @@ namespace ZALRARIO
                 // The template is taken to start at offset 12 of the reply. Only the two byte
                 // values tested here are accepted at that offset; anything else closes the channel
                 // and rejects the capture.
-                if (strHEXData[12] != 0x45 && strHEXData[12] != 0x44)
+                if (fingerData[12] != 0x45 && fingerData[12] != 0x44)
                 {
                     flg = SYRANOR2400DLL.CloseChannel(handle);
                     throw new Exception(msg4 + "X4445");
@@ -321,12 +321,11 @@ namespace ZALRARIO
 
                 //Save data
                 string namepath;
-                namepath = "";
                 // Fingers 1 and 2 are written to "1_Test.data" and "2_Test.data" in the current
                 // working directory, overwriting earlier runs.
                 namepath = Convert.ToString(i) + "_" + filename;
 
-                FileStream myIniFile = null;
+                FileStream templateFile = null;
                 BinaryWriter bwSave = null;
                 try
                 {
@@ -335,28 +334,28 @@ namespace ZALRARIO
                     if (File.Exists(namepath))
                         File.Delete(namepath);
 
-                    myIniFile = new FileStream(namepath, FileMode.CreateNew);
-                    bwSave = new BinaryWriter(myIniFile);
+                    templateFile = new FileStream(namepath, FileMode.CreateNew);
+                    bwSave = new BinaryWriter(templateFile);
 
                     // This copies MAX_TEMPLATE_SIZE bytes starting at offset 12, so the end is 12 +
                     // 384 = 396. That fits inside the 512-byte buffer, and the file always holds
                     // exactly 384 bytes.
-                    bwSave.Write(strHEXData, 12, MAX_TEMPLATE_SIZE);
+                    bwSave.Write(fingerData, 12, MAX_TEMPLATE_SIZE);
                     // BinaryWriter.Close also closes the underlying FileStream, so the following Close
                     // has nothing left to release.
                     bwSave.Close();
-                    myIniFile.Close();
+                    templateFile.Close();
                 }
                 catch (Exception)
                 {
                     // A template that cannot be saved closes the file and the channel, as every
                     // other failure does.
-                    if (myIniFile != null) myIniFile.Close();
+                    if (templateFile != null) templateFile.Close();
                     flg = SYRANOR2400DLL.CloseChannel(handle);
                     throw;
                 }
 
-                myIniFile = null;
+                templateFile = null;
                 bwSave = null;
 
                 Thread.Sleep(delaytime * 3);
@@ -410,8 +409,8 @@ namespace ZALRARIO
 
             int fpRetryCount = 0;
             int fpStatusRetry = 3;
-            int _fpcnt = 2;
-            for (int i = 1; i <= _fpcnt; i++)
+            int fpCount = 2;
+            for (int i = 1; i <= fpCount; i++)
             {
                 //Start Command
                 if (this._onRecvStrCallback != null)
@@ -513,32 +512,32 @@ namespace ZALRARIO
 
                 namepath = Convert.ToString(i) + "_" + filename;
 
-                FileStream myIniFile = null;
+                FileStream templateFile = null;
                 BinaryWriter bwSave = null;
                 try
                 {
                     if (File.Exists(namepath))
                         File.Delete(namepath);
 
-                    myIniFile = new FileStream(namepath, FileMode.CreateNew);
-                    bwSave = new BinaryWriter(myIniFile);
+                    templateFile = new FileStream(namepath, FileMode.CreateNew);
+                    bwSave = new BinaryWriter(templateFile);
 
                     // The template is saved from offset 12 with the same 384-byte length as in
                     // doEnrollBy800P.
                     bwSave.Write(bytebuffer, 12, MAX_TEMPLATE_SIZE);
                     bwSave.Close();
-                    myIniFile.Close();
+                    templateFile.Close();
                 }
                 catch (Exception)
                 {
                     // A template that cannot be saved fails like the other steps.
-                    if (myIniFile != null) myIniFile.Close();
+                    if (templateFile != null) templateFile.Close();
                     s = THTA830DLL.HUNHTACloseSocket(lHandle);
                     lHandle = -1;
                     throw;
                 }
 
-                myIniFile = null;
+                templateFile = null;
                 bwSave = null;
                 
                 

@@ -187,9 +187,9 @@ namespace ZALRARIO
 			string str_Err1 = AppLang.GetText("msg002");
 			string str_Msg1 = AppLang.GetText("msg007");
 
-			string str_Err2 = AppLang.GetText("msg009");
+			string str_Msg2 = AppLang.GetText("msg009");
 			string str_Err3 = AppLang.GetText("msg010");
-			string str_Err4 = AppLang.GetText("msg012");
+			string str_Msg3 = AppLang.GetText("msg012");
 			string str_Err5 = AppLang.GetText("msg020");
 
 			string file_name = "Test.data";
@@ -345,12 +345,11 @@ namespace ZALRARIO
 
 
 				// 파일명에 번호기록
-				if (_onRecvStrCallback != null) _onRecvStrCallback(str_Err4 + " (No." + k + ")");
-				string full_name = "";
-				full_name = k + "_" + file_name;
+				if (_onRecvStrCallback != null) _onRecvStrCallback(str_Msg3 + " (No." + k + ")");
+				string full_name = k + "_" + file_name;
 
 				FileStream fs = null;
-				BinaryWriter m_binWriter = null;
+				BinaryWriter binWriter = null;
 				try
 				{
 					// FileMode.CreateNew throws if the file exists, so a file left by an earlier run
@@ -359,11 +358,11 @@ namespace ZALRARIO
 						File.Delete(full_name);
 
 					fs = new FileStream(full_name, System.IO.FileMode.CreateNew);
-					m_binWriter = new BinaryWriter(fs);
+					binWriter = new BinaryWriter(fs);
 
 					// Start from 12th offset. And PS3 template total size is 384 bytes.
-					m_binWriter.Write(rd_tmp, 12, MAX_TEMPLATE_SIZE);
-					m_binWriter.Close();
+					binWriter.Write(rd_tmp, 12, MAX_TEMPLATE_SIZE);
+					binWriter.Close();
 					fs.Close();
 				}
 				catch (Exception)
@@ -376,13 +375,13 @@ namespace ZALRARIO
 				}
 
 				fs = null;
-				m_binWriter = null;
+				binWriter = null;
 
 				// 150 ms pause before asking for the next sample.
 				System.Threading.Thread.Sleep(i_Delay_Time * 3);
 			}
 
-			if (_onRecvStrCallback != null) _onRecvStrCallback(str_Err2 + ": ok");
+			if (_onRecvStrCallback != null) _onRecvStrCallback(str_Msg2 + ": ok");
 
 			// command 공급호출(CloseChannel)
 			iReturn = SYRANOR2400DLL.CloseChannel(usHandle);
@@ -399,15 +398,15 @@ namespace ZALRARIO
 			string str_Err1 = AppLang.GetText("msg002");
 			string str_Msg1 = AppLang.GetText("msg007");
 
-			string str_Err2 = AppLang.GetText("msg009");
+			string str_Msg2 = AppLang.GetText("msg009");
 			string str_Err3 = AppLang.GetText("msg010");
-			string str_Err4 = AppLang.GetText("msg012");
+			string str_Msg3 = AppLang.GetText("msg012");
 			string str_Err5 = AppLang.GetText("msg020");
 
 			string file_name = "Test.data";
 			string full_name = "";
 
-			int return_Struct = 0;
+			int iReturn = 0;
 			byte[] rd_tmp = new byte[512];
 
 			byte[] uartResult = new byte[6];
@@ -415,13 +414,13 @@ namespace ZALRARIO
 
 			uint timeout = 12000;
 
-			// When a socket is already open, return_Struct stays 0 and the check below passes.
+			// When a socket is already open, iReturn stays 0 and the check below passes.
 			if (lHandle == -1)
-				return_Struct = THTA830DLL.HUNHTAOpenSocket(_address, _addressExt, ref lHandle);
+				iReturn = THTA830DLL.HUNHTAOpenSocket(_address, _addressExt, ref lHandle);
 
-			if (return_Struct != 0)
+			if (iReturn != 0)
 			{
-				return_Struct = THTA830DLL.HUNHTACloseSocket(lHandle);
+				iReturn = THTA830DLL.HUNHTACloseSocket(lHandle);
 				lHandle = -1;
 
 				throw new Exception(str_Err1);
@@ -438,7 +437,7 @@ namespace ZALRARIO
 				j = 0;
 				do
 				{
-					return_Struct = 0;
+					iReturn = 0;
 					if (THTA830DLL.htaHWWriteCommand24(lHandle, _nodeid, 74, rd_tmp, 0, uartResult, ref nRead, timeout) == 0)  // Succeded
 						break;
 
@@ -448,7 +447,7 @@ namespace ZALRARIO
 
 				if (j == nMaxTryNum)
 				{
-					return_Struct = THTA830DLL.HUNHTACloseSocket(lHandle);
+					iReturn = THTA830DLL.HUNHTACloseSocket(lHandle);
 					lHandle = -1;
 
 					throw new Exception(str_Err1);
@@ -460,7 +459,7 @@ namespace ZALRARIO
 
 				// command 81
 				j = 0;
-				return_Struct = 0;
+				iReturn = 0;
 				do
 				{
 					if (THTA830DLL.htaHWWriteCommand24(lHandle, _nodeid, 75, rd_tmp, 0, uartResult, ref nRead, timeout) == 0)  // Succeded
@@ -472,7 +471,7 @@ namespace ZALRARIO
 
 				if (j == nMaxTryNum)
 				{
-					return_Struct = THTA830DLL.HUNHTACloseSocket(lHandle);
+					iReturn = THTA830DLL.HUNHTACloseSocket(lHandle);
 					lHandle = -1;
 
 					throw new Exception(str_Err3);
@@ -484,7 +483,7 @@ namespace ZALRARIO
 
 				// command 82
 				j = 0;
-				return_Struct = 0;
+				iReturn = 0;
 				do
 				{
 					if (THTA830DLL.htaHWWriteCommand24(lHandle, _nodeid, 76, rd_tmp, 0, uartResult, ref nRead, timeout) == 0)  // Succeded
@@ -496,7 +495,7 @@ namespace ZALRARIO
 
 				if (j == nMaxTryNum)
 				{
-					return_Struct = THTA830DLL.HUNHTACloseSocket(lHandle);
+					iReturn = THTA830DLL.HUNHTACloseSocket(lHandle);
 					lHandle = -1;
 
 					throw new Exception(str_Err3);
@@ -506,7 +505,7 @@ namespace ZALRARIO
 				// command 83
 				j = 0;
 
-				return_Struct = 0;
+				iReturn = 0;
 				do
 				{
 					// Clear
@@ -523,7 +522,7 @@ namespace ZALRARIO
 
 				if (j == nMaxTryNum)
 				{
-					return_Struct = THTA830DLL.HUNHTACloseSocket(lHandle);
+					iReturn = THTA830DLL.HUNHTACloseSocket(lHandle);
 					lHandle = -1;
 
 					throw new Exception(str_Err3);
@@ -531,40 +530,40 @@ namespace ZALRARIO
 
 
 				// 파일명에 번호기록
-				if (_onRecvStrCallback != null) _onRecvStrCallback(str_Err4 + " (No." + k + ") ");
+				if (_onRecvStrCallback != null) _onRecvStrCallback(str_Msg3 + " (No." + k + ") ");
 				full_name = k.ToString() + "_" + file_name;
 
 				FileStream fs = null;
-				BinaryWriter m_binWriter = null;
+				BinaryWriter binWriter = null;
 				try
 				{
 					if (File.Exists(full_name))
 						File.Delete(full_name);
 
 					fs = new FileStream(full_name, System.IO.FileMode.CreateNew);
-					m_binWriter = new BinaryWriter(fs);
+					binWriter = new BinaryWriter(fs);
 
 					// Start from 12th offset. And PS3 template total size is 384 bytes.
-					m_binWriter.Write(rd_tmp, 12, MAX_TEMPLATE_SIZE);
-					m_binWriter.Close();
+					binWriter.Write(rd_tmp, 12, MAX_TEMPLATE_SIZE);
+					binWriter.Close();
 					fs.Close();
 				}
 				catch (Exception)
 				{
 					// A sample that cannot be saved fails like the other steps.
 					if (fs != null) fs.Close();
-					return_Struct = THTA830DLL.HUNHTACloseSocket(lHandle);
+					iReturn = THTA830DLL.HUNHTACloseSocket(lHandle);
 					lHandle = -1;
 					throw;
 				}
 
 				fs = null;
-				m_binWriter = null;
+				binWriter = null;
 
 				System.Threading.Thread.Sleep(i_Delay_Time * 3);
 			}
 
-			if (_onRecvStrCallback != null) _onRecvStrCallback(str_Err2 + ": ok");
+			if (_onRecvStrCallback != null) _onRecvStrCallback(str_Msg2 + ": ok");
 		}
 	}
 }
