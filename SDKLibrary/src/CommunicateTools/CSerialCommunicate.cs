@@ -16,7 +16,7 @@ namespace SDKLibrary.CommunicateTools
         private const int        MAX_WRITE_TIMEOUT      = 1000;		            // UNIT - ms
         private const int        MAX_TIMEOUT_TICK       = 10000;		            // UNIT - ms
         private const int        MIN_TIMEOUT_TICK       =  2500;		            // UNIT - ms
-        private const int        DEFAULE_TIMEOUT_TICK   =  5000;		            // UNIT - ms
+        private const int        DEFAULT_TIMEOUT_TICK   =  5000;		            // UNIT - ms
         #endregion // CONST MEMBERS
 
         #region MEMBERS
@@ -33,11 +33,11 @@ namespace SDKLibrary.CommunicateTools
         //
         public CSerialCommunicate( string inCOM_No ){
             // Defaults are 19200 baud and a 5000 ms timeout.
-            Initialize( inCOM_No, DEFAULT_BAUDRATE, DEFAULE_TIMEOUT_TICK );
+            Initialize( inCOM_No, DEFAULT_BAUDRATE, DEFAULT_TIMEOUT_TICK );
         }
 
         public CSerialCommunicate( string inCOM_No, int inBaudRate ){
-            Initialize( inCOM_No, inBaudRate, DEFAULE_TIMEOUT_TICK );
+            Initialize( inCOM_No, inBaudRate, DEFAULT_TIMEOUT_TICK );
         }
 
         public CSerialCommunicate( string inCOM_No, int inBaudRate, int inTimeout ){
