@@ -107,7 +107,6 @@ namespace ZALRARIO
         /// Maximum template size
         /// </summary>
         private const Int32 MAX_TEMPLATE_SIZE = 384;
-        private const Int32 MAX_TEMPLATE_NUM = 50;
         #endregion
 
         #region "ClassFM800 member variable declaration"

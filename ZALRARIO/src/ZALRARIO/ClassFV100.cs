@@ -16,7 +16,6 @@ namespace ZALRARIO
 	public class ClassFV100
 	{
 		private const int MAX_TEMPLATE_SIZE = 384;
-		private const int MAX_TEMPLATE_NUM = 50;
 
 		private bool _timedOut = false;
 		private bool _isSaveToDB = false;

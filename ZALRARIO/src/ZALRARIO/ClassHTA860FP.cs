@@ -19,7 +19,6 @@ namespace ZALRARIO
 	public class ClassHTA860FP
 	{
 		private const int MAX_TEMPLATE_SIZE = 384;
-		private const int MAX_TEMPLATE_NUM = 50;
 
 
 
